@@ -102,7 +102,7 @@ namespace QUARENEX.Managers
         public NoAdsPanelView NoAdsPanelView = null;
         public FoodQuizPanelView FoodQuizPanelView = null;
         public FoodQuizResultPanelView FoodQuizResultPanelView = null;
-        public ChefChallengeTransitionOverlayView ChefChallengeTransitionOverlayView = null;
+        public OldServeTransitionOverlayView ChefChallengeTransitionOverlayView = null;
         public WhatsNewPanelView WhatsNewPanelView = null;
         public QuitGamePanelView QuitGamePanelView = null;
         public CreatePlayerPanelView CreatePlayerPanelView = null;
@@ -209,7 +209,7 @@ namespace QUARENEX.Managers
             HUDView.SoundManager.PlayMusic("BG_kitchen");
         }
 
-        public void ShowAnimatedBackground(string colorCode, int depth)
+        public void ShowAnimatedBackground(string colorCode, int depth = 0)
         {
             AnimatedBackgroundView.ShowAnimatedBackground(colorCode, depth);
         }

@@ -67,7 +67,7 @@ namespace QUARENEX.Views
             AchievementDescriptionText.text = UserService.GetOtherText("AchievementDescription", UserAchievement.Achievement.AchievementId);
             RewardIcon.sprite = ViewManager.UIAtlas.GetSprite("icon_" + UserAchievement.Achievement.RewardCurrencyType.ToLower());
             RewardAmountText.text = UserAchievement.Achievement.RewardCurrencyAmount.ToString();
-            ViewManager.UpdateStarList(UserAchievement.Level, LevelStarList, animate: true);
+            ViewManager.UpdateStarList(UserAchievement.Level, LevelStarList, isAchievement: true);
             UpdateProgress();
             UpdateContainer();
         }

@@ -247,7 +247,7 @@ namespace QUARENEX.Views
 			return thisView;
 		}
 
-		public void OnCookSpotPopoverClick(UserCookSpot userCookSpot, bool withMagicPowder)
+		public void OnCookSpotPopoverClick(UserCookSpot userCookSpot, bool withMagicPowder = false)
 		{
 			_cookSpotPopoverList.First(x => x.UserCookSpot == userCookSpot).OnPopoverClick(withMagicPowder);
 		}

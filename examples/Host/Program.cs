@@ -1,0 +1,39 @@
+/*
+ * Starts the game on the stand-in host: `dotnet run --project examples/Host [-- --data DIR]` builds
+ * the scene with its save in DIR (default save/) and then reads one command a line from standard
+ * input (see Commands) until "quit" or the end of the input.
+ */
+using System;
+
+namespace QUARENEX.Host
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            string dataDir = "save";
+            for (int i = 0; i < args.Length - 1; i++)
+            {
+                if (args[i] == "--data")
+                {
+                    dataDir = args[i + 1];
+                }
+            }
+            Scene.Build(dataDir);
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string output = Commands.Execute(line);
+                if (output == null)
+                {
+                    break;
+                }
+                if (output.Length > 0)
+                {
+                    Console.WriteLine(output);
+                }
+            }
+        }
+    }
+}

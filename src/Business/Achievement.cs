@@ -1,0 +1,21 @@
+/*
+ * An achievement step from the config: its type, level, target amount, platform ids and the
+ * currency it rewards.
+ */
+
+namespace QUARENEX.Business
+{
+    public class Achievement
+    {
+        public int AchievementId { get; set; }
+        public int Order { get; set; }
+        public string AchievementType { get; set; }
+        public int Level { get; set; }
+        public int Amount { get; set; }
+        public string IOSAchievementId { get; set; }
+        public string GooglePlayAchievementId { get; set; }
+        public string RewardCurrencyType { get; set; }
+        public int RewardCurrencyAmount { get; set; }
+        public string Icon { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+/*
+ * A food quiz setting from the config: the NPC, the diner level range, recipe count and rewards.
+ * The tag-match reward column is held as MatchTagRecord.
+ */
+
+namespace QUARENEX.Business
+{
+    public class FoodQuizConfig
+    {
+        public int FoodQuizConfigId { get; set; }
+        public int NpcId { get; set; }
+        public int StartDinerLevel { get; set; }
+        public int EndDinerLevel { get; set; }
+        public int RecipeCount { get; set; }
+        public string RewardCurrencyType { get; set; }
+        public int MatchTagRecord { get; set; }
+        public int BonusReward { get; set; }
+    }
+}

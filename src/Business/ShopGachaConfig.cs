@@ -1,0 +1,21 @@
+/*
+ * A pair of ingredient draws for a shop gacha, by diner level range and weight.
+ */
+
+namespace QUARENEX.Business
+{
+    public class ShopGachaConfig
+    {
+        public int ShopGachaConfigId { get; set; }
+        public int ShopGachaId { get; set; }
+        public int StartDinerLevel { get; set; }
+        public int EndDinerLevel { get; set; }
+        public string IngredientType1 { get; set; }
+        public int IngredientRarity1 { get; set; }
+        public int IngredientQuantity1 { get; set; }
+        public string IngredientType2 { get; set; }
+        public int IngredientRarity2 { get; set; }
+        public int IngredientQuantity2 { get; set; }
+        public float Weight { get; set; }
+    }
+}
