@@ -1,9 +1,9 @@
 /*
- * The start of the game, on the scene object named "ProjectRoot". Start opens the save database
- * (creating it from the embedded GameData.sql script when absent), creates the services and
- * registers them in SC, initialises the world pool and hands over to ViewManager: loading screen,
- * the HUD's parent views, then Init with the version of the previous launch. Every frame the back
- * key goes to ViewManager. ResetGame deletes the save and the preferences, empties SC and
+ * The start of the game, on the scene object named "ProjectRoot". Start sets the application
+ * details (version 1.0.0, cheats off), opens the save database (creating it from the embedded
+ * GameData.sql script when absent), creates the services and registers them in SC, initialises
+ * the world pool and hands over to ViewManager: loading screen, the HUD's parent views, then Init
+ * with the version of the previous launch. Every frame the back key goes to ViewManager. ResetGame deletes the save and the preferences, empties SC and
  * destroys the scene so that the host loads it again, as a fresh install would start.
  */
 using System.Collections.Generic;
@@ -34,6 +34,14 @@ namespace QUARENEX
 
         private void Start()
         {
+            ProjectApplicationDetails.CurrentDetails = new ProjectApplicationDetails
+            {
+                IosInfo = { ApplicationName = "QUARENEX" },
+                SkinName = "Default",
+                ApplicationVersion = "1.0.0",
+                EnableCheat = false,
+                DefaultAdZoneKey = "DefaultZone"
+            };
             OpenDatabase();
 
             var userService = new UserService();

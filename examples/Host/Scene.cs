@@ -3,8 +3,8 @@
  * it places the cameras, the event system, the world SpawnPool and the "ProjectRoot" object, whose
  * inspector placeholders bring the ViewManager with every view, the WorldPoolManager and the
  * UpdateManager. It then sets what no placeholder can guess: the prefab fields (a prefab carrying
- * the element view each list expects), the lists the views index, the tutorial prefabs in
- * Resources and the views that start hidden. Activating the root and stepping one frame starts the
+ * the element view each list expects), the lists the views index, the few objects that sit
+ * inside another, the tutorial prefabs in Resources and the views that start hidden. Activating the root and stepping one frame starts the
  * game (ProjectRoot.Start).
  */
 using System;
@@ -13,6 +13,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Melsatra;
+using Melsatra.Data;
 using PathologicalGames;
 using QUARENEX.Managers;
 using QUARENEX.Views;
@@ -65,6 +67,27 @@ namespace QUARENEX.Host
             { "RewardIconList", 3 },
             { "RewardAmountTextList", 3 },
             { "TileList", 16 },
+            { "OptionButtonList", 3 },
+            { "OptionIconList", 3 },
+            { "OptionSelectedList", 3 },
+            { "TagContainerList", 3 },
+            { "TagIconList", 3 },
+            { "TagNameTextList", 3 },
+            { "TagMatchIconList", 3 },
+            { "TagMissIconList", 3 },
+            { "DishButtonList", 4 },
+            { "DishIconList", 4 },
+            { "DishNameTextList", 4 },
+            { "CurrencyContainerList", 3 },
+            { "CurrencyTypeTextList", 3 },
+            { "CurrencyIconList", 3 },
+            { "CurrencyAmountTextList", 3 },
+        };
+
+        /// Fields whose objects sit inside another field's object in the scene, by "OwnerType.Container".
+        private static readonly Dictionary<string, string[]> Nested = new Dictionary<string, string[]>
+        {
+            { "OptionPanelView.CheatGrid", new[] { "CurrentLevelText", "CheatIAPText", "CheatForceShinyText", "CheatShowHintText", "CheatSkipVideoText", "ToggleEventIdText", "ResetText" } },
         };
 
         /// The tutorial prefabs in Resources/Views/UI/Tutorial; "Arrow" ones show a hand, the
@@ -84,9 +107,14 @@ namespace QUARENEX.Host
         private static GameObject _prefabs;
 
         /// Builds the scene with its save in dataDir, activates it and steps one frame, so the game
-        /// has started when this returns.
+        /// has started when this returns. Whatever ran before is ended first: the engine is reset,
+        /// the database closed and SC emptied.
         public static GameObject Build(string dataDir)
         {
+            EngineLoop.Reset();
+            IDataAccessObjectExtensionMethods.Connection?.Close();
+            IDataAccessObjectExtensionMethods.Connection = null;
+            SC.Clear();
             DataDir = Path.GetFullPath(dataDir);
             Directory.CreateDirectory(DataDir);
             Application.persistentDataPath = DataDir;
@@ -153,7 +181,11 @@ namespace QUARENEX.Host
         private static GameObject Prefab(string name, Type view)
         {
             var go = Child(_prefabs, name);
-            Complete(go, go.AddComponent(view));
+            go.AddComponent(view);
+            foreach (var part in Descendants(go).ToList())
+            {
+                Complete(part);
+            }
             return go;
         }
 
@@ -202,6 +234,14 @@ namespace QUARENEX.Host
             foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
                 var key = type.Name + "." + field.Name;
+                if (Nested.TryGetValue(key, out var inner))
+                {
+                    var container = ((GameObject)field.GetValue(component)).transform;
+                    foreach (var name in inner)
+                    {
+                        ((Component)type.GetField(name).GetValue(component)).transform.SetParent(container, false);
+                    }
+                }
                 if (field.FieldType == typeof(GameObject) && field.GetValue(component) == null && PrefabViews.ContainsKey(key))
                 {
                     field.SetValue(component, Prefab(key, PrefabViews[key]));
@@ -213,7 +253,7 @@ namespace QUARENEX.Host
                     for (int i = 0; i < ListSizes[field.Name]; i++)
                     {
                         var item = Child(go, field.Name + i);
-                        list.Add(itemType == typeof(Transform) ? item.transform : item.AddComponent(itemType));
+                        list.Add(itemType == typeof(GameObject) ? item : itemType == typeof(Transform) ? item.transform : (object)item.AddComponent(itemType));
                     }
                     field.SetValue(component, list);
                 }
