@@ -677,7 +677,11 @@ namespace QUARENEX.Services
         public Tool GetTool(string toolType) => throw new NotImplementedException();
         public void AssignUserTool(UserTool userTool) => throw new NotImplementedException();
         public void ReadUserTool(UserTool userTool) => throw new NotImplementedException();
-        public bool HasNewTool(string toolType = null) => throw new NotImplementedException();
+        public bool HasNewTool(string toolType = null)
+        {
+            return UserToolDict.Values.Any(x => x.IsNew && x.Tool.UnlockDinerLevel <= UserData.DinerLevel
+                && (toolType == null || x.Tool.ToolType == toolType));
+        }
         public int GetUserToolGachaTime(UserTool userTool) => throw new NotImplementedException();
 
         #endregion
@@ -687,7 +691,10 @@ namespace QUARENEX.Services
         public Dictionary<int, UserPlayerSkill> UserPlayerSkillDict { get; private set; }
 
         public void UpgradePlayerSkill(UserPlayerSkill userPlayerSkill) => throw new NotImplementedException();
-        public bool HasNewPlayerSkill() => throw new NotImplementedException();
+        public bool HasNewPlayerSkill()
+        {
+            return UserPlayerSkillDict.Values.Any(x => x.IsNew && x.PlayerSkill.UnlockDinerLevel <= UserData.DinerLevel);
+        }
 
         #endregion
 
@@ -730,8 +737,17 @@ namespace QUARENEX.Services
         }
 
         public void ReadUserCustomization(UserCustomization userCustomization) => throw new NotImplementedException();
-        public bool HasNewCustomization(string customizationType) => throw new NotImplementedException();
-        public bool HasUnlockedPet() => throw new NotImplementedException();
+        /// An empty type asks about every type.
+        public bool HasNewCustomization(string customizationType)
+        {
+            return UserCustomizationDict.Values.Any(x => x.IsNew && x.Customization.UnlockDinerLevel <= UserData.DinerLevel
+                && (string.IsNullOrEmpty(customizationType) || x.Customization.CustomizationType == customizationType));
+        }
+
+        public bool HasUnlockedPet()
+        {
+            return UserCustomizationDict.Values.Any(x => x.IsUnlocked && x.Customization.CustomizationType == "KitchenPet");
+        }
 
         #endregion
 
@@ -1044,7 +1060,11 @@ namespace QUARENEX.Services
 
         public void DoFacebookSave() => throw new NotImplementedException();
         public void UpdateFacebookShared() => throw new NotImplementedException();
-        public void UpdateFacebookButtonShown() => throw new NotImplementedException();
+        public void UpdateFacebookButtonShown()
+        {
+            UserStats.FacebookButtonShown = true;
+            UserStatsDao.Save(UserStats);
+        }
         public void UpdateHasServerMail(bool hasServerMail, bool notify) => throw new NotImplementedException();
 
         #endregion
