@@ -1,0 +1,62 @@
+/*
+ * Shared test helper: builds the game's scene through the host in a fresh save folder and drives it
+ * with the host's commands, as a player at the prompt would. Tests share the engine's static state,
+ * so they run one at a time.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using Melsatra;
+using QUARENEX.Host;
+using QUARENEX.Services;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace QUARENEX.Tests
+{
+    public static class TestGame
+    {
+        /// Starts the game on a new save (or on the given folder, to start a save again).
+        public static string Start(string dataDir = null)
+        {
+            dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "quarenex-test-" + Guid.NewGuid().ToString("N"));
+            Scene.Build(dataDir);
+            return dataDir;
+        }
+
+        /// Starts a new save with a named player whose creation and first tutorials are done.
+        public static string StartPlayed()
+        {
+            string dataDir = Start();
+            Run("tap CreatePlayerPanelView.OnFemaleButtonClick", "tap CreatePlayerPanelView.OnNextButtonClick",
+                "type CreatePlayerPanelView.PlayerNameText Ann", "tap CreatePlayerPanelView.OnConfirmNameButtonClick",
+                "tap CreatePlayerPanelView.OnConfirmPlayerButtonClick", "wait 3");
+            foreach (var tutorial in Service.UserTutorialDict.Values)
+            {
+                Service.CheckFinishTutorial(tutorial.TutorialName);
+            }
+            Run("wait 1");
+            return dataDir;
+        }
+
+        /// Runs each command and returns the output of the last; a tap that throws fails the test.
+        public static string Run(params string[] lines)
+        {
+            string output = "";
+            foreach (string line in lines)
+            {
+                output = Commands.Execute(line);
+                Assert.False(output != null && output.StartsWith("error:"), line + " -> " + output);
+            }
+            return output;
+        }
+
+        public static string Screen()
+        {
+            return Commands.Execute("screen");
+        }
+
+        public static UserService Service => SC.Resolve<UserService>();
+    }
+}
