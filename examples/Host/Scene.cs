@@ -66,7 +66,7 @@ namespace QUARENEX.Host
             { "LevelStarList", 5 },
             { "RewardIconList", 3 },
             { "RewardAmountTextList", 3 },
-            { "TileList", 16 },
+            { "TileList", 25 },
             { "OptionButtonList", 3 },
             { "OptionIconList", 3 },
             { "OptionSelectedList", 3 },
@@ -88,6 +88,42 @@ namespace QUARENEX.Host
         private static readonly Dictionary<string, string[]> Nested = new Dictionary<string, string[]>
         {
             { "OptionPanelView.CheatGrid", new[] { "CurrentLevelText", "CheatIAPText", "CheatForceShinyText", "CheatShowHintText", "CheatSkipVideoText", "ToggleEventIdText", "ResetText" } },
+            { "ToolElementView.LockedContainer", new[] { "LockedToolIcon", "LockedToolNameText", "LockedText" } },
+            { "ToolElementView.CurrencyContainer", new[] { "CurrencyIcon", "CurrencyText" } },
+            { "BuyToolPanelView.LockedContainer", new[] { "LockedText" } },
+            { "BuyToolPanelView.BuyButton", new[] { "BuyButtonBackground", "BuyCurrencyIcon", "BuyCurrencyAmountText" } },
+            { "PlayerSkillElementView.LockedContainer", new[] { "LockedText" } },
+            { "PlayerSkillElementView.CurrencyContainer", new[] { "CurrencyIcon", "CurrencyText" } },
+            { "PlayerSkillPanelView.UpgradeContainer", new[] { "UpgradeContent", "PlayerSkillIcon", "PlayerSkillDescriptionText", "NextSkillLevelText", "UpgradeButton", "UpgradeCurrencyIcon", "UpgradeCurrencyAmountText" } },
+            { "DecorationElementView.LockedContainer", new[] { "LockedDecorationIcon", "LockedDecorationNameText", "LockedText" } },
+            { "DecorationElementView.CurrencyContainer", new[] { "CurrencyIcon", "CurrencyText" } },
+            { "BuyCustomizationPanelView.LockedContainer", new[] { "LockedText" } },
+            { "BuyCustomizationPanelView.BuyButton", new[] { "BuyButtonBackground", "BuyCurrencyIcon", "BuyCurrencyAmountText" } },
+            { "AchievementElementView.RewardContainer", new[] { "RewardIcon", "RewardAmountText" } },
+            { "AchievementPanelView.SocialAchievementContainer", new[] { "SocialAchievementText" } },
+            { "ProfilePanelView.EditContainer", new[] { "EditContent", "EditPlayerNameText", "ConfirmButton", "ConfirmButtonBackground", "ConfirmButtonText" } },
+            { "CookSpotPopoverView.LockedContainer", new[] { "LockedText" } },
+            { "CookSpotPopoverView.CookContainer", new[] { "RemainTimeText", "RushGemText" } },
+            { "GachaRecipePanelView.MagicPowderContainer", new[] { "MagicPowderAmountText" } },
+            { "GachaRecipePanelView.DishInfoContainer", new[] { "DishInfoText" } },
+            { "GachaRecipePanelView.ToolContainer", new[] { "ToolDescriptionText" } },
+            { "GachaRecipeResultPanelView.FVProgressContainer", new[] { "FVProgress", "FVProgressText" } },
+            { "GachaRecipeResultPanelView.GemProgressContainer", new[] { "GemProgress", "GemProgressText" } },
+            { "GachaRecipeResultPanelView.MagicPowderEffectContainer", new[] { "MagicPowderEffectIcon", "MagicPowderEffectText" } },
+            { "GachaRecipeResultPanelView.ConfirmButton", new[] { "ConfirmButtonText" } },
+            { "GachaRecipeResultPanelView.ServeButton", new[] { "ServeCoinText" } },
+            { "GachaRecipeResultPanelView.RemainDishCountBubble", new[] { "RemainDishCountText" } },
+            { "RecipeDetailPanelView.LockedContainer", new[] { "ShowHintGemAmountText" } },
+            { "RecipeDetailPanelView.RushShowHintContainer", new[] { "ShowHintRemainTimeText" } },
+            { "RecipeDetailPanelView.FVProgressContainer", new[] { "FVProgress", "FVProgressText" } },
+            { "RecipeDetailPanelView.GemProgressContainer", new[] { "GemProgress", "GemProgressText" } },
+            { "RecipeIndexElementView.LockedContainer", new[] { "UnlockDinerLevelText" } },
+        };
+
+        /// Inner containers that the scene keeps hidden until their panel opens them, by "OwnerType.Field".
+        private static readonly HashSet<string> Hidden = new HashSet<string>
+        {
+            "WhatsNewPanelView.WhatsNewContainer",
         };
 
         /// The tutorial prefabs in Resources/Views/UI/Tutorial; "Arrow" ones show a hand, the
@@ -234,13 +270,23 @@ namespace QUARENEX.Host
             foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
                 var key = type.Name + "." + field.Name;
+                if (key == "GachaRecipeResultPanelView.RecipeBanner")
+                {
+                    ((Component)field.GetValue(component)).gameObject.AddComponent<CanvasGroup>();
+                }
                 if (Nested.TryGetValue(key, out var inner))
                 {
-                    var container = ((GameObject)field.GetValue(component)).transform;
+                    var value = field.GetValue(component);
+                    var container = value is GameObject box ? box.transform : ((Component)value).transform;
                     foreach (var name in inner)
                     {
-                        ((Component)type.GetField(name).GetValue(component)).transform.SetParent(container, false);
+                        var part = type.GetField(name).GetValue(component);
+                        (part is GameObject partObject ? partObject.transform : ((Component)part).transform).SetParent(container, false);
                     }
+                }
+                if (Hidden.Contains(key))
+                {
+                    ((GameObject)field.GetValue(component)).SetActive(false);
                 }
                 if (field.FieldType == typeof(GameObject) && field.GetValue(component) == null && PrefabViews.ContainsKey(key))
                 {

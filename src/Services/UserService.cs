@@ -188,6 +188,7 @@ namespace QUARENEX.Services
                 UserData.UserCash = (int)GetGeneralConfig("InitCash");
                 UserData.UserMagicPowder = (int)GetGeneralConfig("InitMagicPowder");
                 UserData.LaunchTime = UserData.SignOutTime = DateTime.UtcNow;
+                UserData.ShopBuyRefreshRemainTime = GetShopBuyRefreshTime();
                 UserData.Inited = true;
             }
             int level = UserData.DinerLevel;
@@ -200,7 +201,7 @@ namespace QUARENEX.Services
             Fill(_userCookSpotDict, _cookSpotDict.Keys, spot => new UserCookSpot { Spot = spot, ActionType = "None" });
             Fill(_userChefChallengeRecipeDict, _chefChallengeRecipeList.Select(x => x.Slot).Distinct(), slot => new UserChefChallengeRecipe { Slot = slot });
             Fill(_userIngredientDict, _ingredientDict.Keys, id => new UserIngredient { IngredientId = id, Quantity = _ingredientDict[id].InitQuantity });
-            Fill(_userShopSlotDict, _shopSlotDict.Keys, slot => new UserShopSlot { Slot = slot, IsUnlocked = _shopSlotDict[slot].UnlockDinerLevel <= level });
+            Fill(_userShopSlotDict, _shopSlotDict.Keys, slot => NewUserShopSlot(slot, _shopSlotDict[slot].UnlockDinerLevel <= level));
             Fill(_userBuffDict, _buffDict.Keys, id => new UserBuff { BuffId = id });
             Fill(UserToolDict, _toolDict.Keys, id => new UserTool
             {
@@ -256,6 +257,7 @@ namespace QUARENEX.Services
             {
                 userCookSpot.CookSpot = Get(_cookSpotDict, userCookSpot.Spot);
                 userCookSpot.Tool = GetTool(userCookSpot.ToolId);
+                userCookSpot.RushGem = GetRushGem(userCookSpot.RemainTime);
             }
             foreach (var userChefChallengeRecipe in UserChefChallengeRecipeList)
             {
@@ -298,6 +300,7 @@ namespace QUARENEX.Services
             {
                 LinkUserAchievement(userAchievement);
             }
+            RefreshHasAchievementReward();
             var starterPackConfig = Get(_starterPackConfigDict, UserStarterPack.StarterPackConfigId);
             UserStarterPack.StoreProduct = starterPackConfig == null ? null : StoreProductList.FirstOrDefault(x => x.StoreProductId == starterPackConfig.StoreProductId);
             UserData.CurrentNpc = GetNpc(UserData.CurrentNpcId);
@@ -345,12 +348,14 @@ namespace QUARENEX.Services
             {
                 userShopGacha.MaxEnergy = NormalGachaEnergy();
             }
+            UnlockShopSlots();
             var next = UserData.NextDinerLevel;
             foreach (var userChefChallengeRecipe in UserChefChallengeRecipeList)
             {
                 userChefChallengeRecipe.ChefChallengeRecipe = next == null ? null :
                     _chefChallengeRecipeList.FirstOrDefault(x => x.DinerLevel == next.Level && x.Slot == userChefChallengeRecipe.Slot);
             }
+            SetUpChefChallenge();
         }
 
         private void OnUserDataPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -534,10 +539,22 @@ namespace QUARENEX.Services
                             AddUserRefund("Customization", reward.RewardReferenceId);
                         }
                         break;
+                    case "Buff":
+                        EarnBuff(reward);
+                        break;
                     default:
                         throw new NotImplementedException("Reward type " + reward.RewardType);
                 }
             }
+        }
+
+        /// A booster reward: the buff (reference id) takes the reward's amount and its duration is added to the time left.
+        private void EarnBuff(Reward reward)
+        {
+            var userBuff = _userBuffDict[reward.RewardReferenceId];
+            userBuff.BuffAmount = reward.RewardAmount;
+            userBuff.RemainTime += reward.RewardDuration;
+            UserBuffDao.Save(userBuff);
         }
 
         #endregion
@@ -588,13 +605,273 @@ namespace QUARENEX.Services
             return Get(TagDict, tagId);
         }
 
-        public int GetRecipeServeCoin(int recipeId, bool isShiny = false) => throw new NotImplementedException();
-        public void ServeUserRecipe(UserRecipe userRecipe, bool isShiny) => throw new NotImplementedException();
-        public void ReadUserRecipe(UserRecipe userRecipe) => throw new NotImplementedException();
-        public void ShowHintUserRecipe(UserRecipe userRecipe) => throw new NotImplementedException();
-        public List<GachaRecipeData> CollectUserCookSpot(UserCookSpot userCookSpot) => throw new NotImplementedException();
-        public void RushUserCookSpot(UserCookSpot userCookSpot) => throw new NotImplementedException();
-        public void StartUserCookSpot(UserCookSpot userCookSpot, UserToolSpot userToolSpot, Ingredient ingredient1, Ingredient ingredient2, bool withMagicPowder) => throw new NotImplementedException();
+        /// The recipe's serve coin times its current rating's multiplier, times ShinyServeCoinMultiplier for a shiny dish.
+        public int GetRecipeServeCoin(int recipeId, bool isShiny = false)
+        {
+            var rating = GetRecipeRating(Math.Max(1, UserRecipeDict[recipeId].Rating));
+            float coin = RecipeDict[recipeId].ServeCoin * (rating == null ? 1f : rating.ServeCoinMultiplier);
+            return (int)Math.Round(isShiny ? coin * GetGeneralConfig("ShinyServeCoinMultiplier") : coin);
+        }
+
+        public void ServeUserRecipe(UserRecipe userRecipe, bool isShiny)
+        {
+            EarnCoin(GetRecipeServeCoin(userRecipe.RecipeId, isShiny));
+        }
+
+        public void ReadUserRecipe(UserRecipe userRecipe)
+        {
+            userRecipe.IsNew = false;
+            UserRecipeDao.Save(userRecipe);
+        }
+
+        public void ShowHintUserRecipe(UserRecipe userRecipe)
+        {
+            userRecipe.ShowHint = true;
+            UserRecipeDao.Save(userRecipe);
+        }
+
+        /// Uses up the two ingredients (and one magic powder) and puts the tool of the tool spot to work on the cook spot.
+        public void StartUserCookSpot(UserCookSpot userCookSpot, UserToolSpot userToolSpot, Ingredient ingredient1, Ingredient ingredient2, bool withMagicPowder)
+        {
+            EarnIngredient(ingredient1.IngredientId, -1);
+            EarnIngredient(ingredient2.IngredientId, -1);
+            if (withMagicPowder)
+            {
+                SpendCurrency("MagicPowder", 1);
+                UserStats.UseMagicPowderCount++;
+                UserStatsDao.Save(UserStats);
+            }
+            userCookSpot.ToolId = userToolSpot.ToolId;
+            userCookSpot.Ingredient1Id = ingredient1.IngredientId;
+            userCookSpot.Ingredient2Id = ingredient2.IngredientId;
+            userCookSpot.ActionType = "Cook";
+            userCookSpot.WithMagicPowder = withMagicPowder;
+            userCookSpot.RushGem = GetRushGem(GetUserToolGachaTime(UserToolDict[userToolSpot.ToolId]));
+            userCookSpot.RemainTime = GetUserToolGachaTime(UserToolDict[userToolSpot.ToolId]);
+            userCookSpot.Tool = GetTool(userToolSpot.ToolId);
+            UserCookSpotDao.Save(userCookSpot);
+        }
+
+        /// Finishes the cook at once; the view has already spent the gems.
+        public void RushUserCookSpot(UserCookSpot userCookSpot)
+        {
+            userCookSpot.ActionType = "Finish";
+            userCookSpot.RushGem = 0;
+            userCookSpot.RemainTime = 0;
+            UserCookSpotDao.Save(userCookSpot);
+        }
+
+        /// Rolls the dishes for the spot's tool and ingredients, applies them to the recipes and the chef challenge, and empties the spot.
+        public List<GachaRecipeData> CollectUserCookSpot(UserCookSpot userCookSpot)
+        {
+            var tool = userCookSpot.Tool;
+            var ingredient1 = GetIngredient(userCookSpot.Ingredient1Id);
+            var ingredient2 = GetIngredient(userCookSpot.Ingredient2Id);
+            var recipeList = GetCookRecipeList(tool.ToolType, ingredient1.IngredientType, ingredient2.IngredientType);
+            int rarity = Math.Max(ingredient1.Rarity, ingredient2.Rarity);
+            var toolConfig = _toolConfigList.Where(x => x.ToolType == tool.ToolType && x.IngredientRarity <= rarity)
+                .OrderByDescending(x => x.IngredientRarity).FirstOrDefault();
+            int dishCount = toolConfig == null ? 1 : toolConfig.DishCount;
+            var effect = userCookSpot.WithMagicPowder ? RollMagicPowderEffect() : null;
+            string effectType = effect == null ? null : effect.EffectType;
+            int refundIngredientId = 0;
+            if (effectType == "RefundIngredient")
+            {
+                refundIngredientId = SecureRandom.Range(0, 2) == 0 ? ingredient1.IngredientId : ingredient2.IngredientId;
+                EarnIngredient(refundIngredientId, 1);
+            }
+            float fvGain = (ingredient1.GachaFVGain + ingredient2.GachaFVGain) * (effectType == "FVBuff" ? 1f + effect.Amount : 1f);
+            var list = new List<GachaRecipeData>();
+            for (int i = 0; i < dishCount; i++)
+            {
+                var userRecipe = recipeList[SecureRandom.Range(0, recipeList.Count)];
+                bool isShiny = RollShiny() || (i == 0 && effectType == "ShinyDish");
+                var data = CookUserRecipe(userRecipe, (int)Math.Round(fvGain), isShiny);
+                bool showEffect = i == 0 || effectType == "FVBuff";
+                data.MagicPowderEffect = showEffect ? effect : null;
+                data.RefundIngredientId = showEffect ? refundIngredientId : 0;
+                data.UserChefChallengeRecipe = MatchChefChallenge(data, userCookSpot.WithMagicPowder);
+                data.ChefChallengeRecipeProgress = UserChefChallengeRecipeList.Count(x => x.ChefChallengeRecipe != null && x.Completed);
+                list.Add(data);
+            }
+            UserStats.CookCount++;
+            UserStatsDao.Save(UserStats);
+            UserDataDao.Save(UserData);
+            userCookSpot.ToolId = 0;
+            userCookSpot.Ingredient1Id = userCookSpot.Ingredient2Id = 0;
+            userCookSpot.ActionType = "None";
+            userCookSpot.WithMagicPowder = false;
+            userCookSpot.RushGem = 0;
+            userCookSpot.RemainTime = 0;
+            userCookSpot.Tool = null;
+            UserCookSpotDao.Save(userCookSpot);
+            return list;
+        }
+
+        /// Reachable recipes of the tool type made of both ingredient types (either order); else of either type; else any of the tool type.
+        private List<UserRecipe> GetCookRecipeList(string toolType, string type1, string type2)
+        {
+            var reachable = UserRecipeDict.Values.Where(x => x.Recipe != null && x.Recipe.ToolType == toolType
+                && x.Recipe.UnlockDinerLevel <= UserData.DinerLevel && x.Ingredient1 != null && x.Ingredient2 != null).OrderBy(x => x.RecipeId).ToList();
+            var both = reachable.Where(x => (x.Ingredient1.IngredientType == type1 && x.Ingredient2.IngredientType == type2)
+                || (x.Ingredient1.IngredientType == type2 && x.Ingredient2.IngredientType == type1)).ToList();
+            var either = reachable.Where(x => x.Ingredient1.IngredientType == type1 || x.Ingredient1.IngredientType == type2
+                || x.Ingredient2.IngredientType == type1 || x.Ingredient2.IngredientType == type2).ToList();
+            return both.Count > 0 ? both : either.Count > 0 ? either : reachable;
+        }
+
+        /// Unlocks a new recipe at rating 1, then adds the FV (up to the top rating's) or, at the top rating, a gem step.
+        private GachaRecipeData CookUserRecipe(UserRecipe userRecipe, int fvGain, bool isShiny)
+        {
+            var data = new GachaRecipeData { UserRecipe = userRecipe, IsShiny = isShiny, IsNew = !userRecipe.IsUnlocked };
+            if (data.IsNew)
+            {
+                userRecipe.IsUnlocked = true;
+                userRecipe.IsNew = true;
+                userRecipe.ShowHint = true;
+                userRecipe.Rating = Math.Max(1, userRecipe.Rating);
+                userRecipe.FV = Math.Max(userRecipe.FV, RequireFV(userRecipe.Rating));
+            }
+            int top = _recipeRatingDict.Keys.Max();
+            data.FromRating = userRecipe.Rating;
+            data.FromFV = userRecipe.FV;
+            int numerator, denominator;
+            GetFVProgress(userRecipe, top, out numerator, out denominator);
+            data.FromNumerator = numerator;
+            data.FromDenominator = denominator;
+            if (userRecipe.Rating >= top)
+            {
+                data.EarnGemStep = true;
+                userRecipe.GemStep++;
+                if (userRecipe.GemStep >= userRecipe.Recipe.RequireGemStep)
+                {
+                    userRecipe.GemStep = 0;
+                    EarnGem((int)GetGeneralConfig("RecipeGemStepGem"));
+                }
+            }
+            else
+            {
+                userRecipe.FV = Math.Min(userRecipe.FV + fvGain, RequireFV(top));
+                while (userRecipe.Rating < top && userRecipe.FV >= RequireFV(userRecipe.Rating + 1))
+                {
+                    userRecipe.Rating++;
+                }
+            }
+            data.ToRating = userRecipe.Rating;
+            data.ToFV = userRecipe.FV;
+            GetFVProgress(userRecipe, top, out numerator, out denominator);
+            data.ToNumerator = numerator;
+            data.ToDenominator = denominator;
+            userRecipe.GachaCount++;
+            if (isShiny)
+            {
+                userRecipe.ShinyDiscovered = true;
+                UserStats.ShinyCookCount++;
+            }
+            userRecipe.CurrentRecipeRating = GetRecipeRating(userRecipe.Rating);
+            userRecipe.NextRecipeRating = GetRecipeRating(userRecipe.Rating + 1);
+            UserRecipeDao.Save(userRecipe);
+            return data;
+        }
+
+        private int RequireFV(int rating)
+        {
+            var recipeRating = GetRecipeRating(rating);
+            return recipeRating == null ? 0 : recipeRating.RequireFV;
+        }
+
+        /// FV within the current rating over the FV to the next; a full bar at the top rating.
+        private void GetFVProgress(UserRecipe userRecipe, int top, out int numerator, out int denominator)
+        {
+            int rating = Math.Min(userRecipe.Rating, top - 1);
+            denominator = RequireFV(rating + 1) - RequireFV(rating);
+            numerator = userRecipe.Rating >= top ? denominator : userRecipe.FV - RequireFV(rating);
+        }
+
+        /// Every ShinyDishCount-th dish is shiny (every dish while the cheat is on).
+        private bool RollShiny()
+        {
+            if (UserData.NextShinyRemainCount <= 0)
+            {
+                UserData.NextShinyRemainCount = (int)GetGeneralConfig("ShinyDishCount");
+            }
+            UserData.NextShinyRemainCount--;
+            return CheatForceShiny || UserData.NextShinyRemainCount == 0;
+        }
+
+        private MagicPowderEffect RollMagicPowderEffect()
+        {
+            float roll = SecureRandom.value * _magicPowderEffectList.Sum(x => x.Weight);
+            foreach (var effect in _magicPowderEffectList)
+            {
+                roll -= effect.Weight;
+                if (roll <= 0)
+                {
+                    return effect;
+                }
+            }
+            return _magicPowderEffectList.LastOrDefault();
+        }
+
+        /// Completes the first open challenge slot of the next diner level that the dish meets, or returns null.
+        private UserChefChallengeRecipe MatchChefChallenge(GachaRecipeData data, bool withMagicPowder)
+        {
+            var recipe = data.UserRecipe.Recipe;
+            foreach (var userChallenge in UserChefChallengeRecipeList.Where(x => x.ChefChallengeRecipe != null && !x.Completed))
+            {
+                var challenge = userChallenge.ChefChallengeRecipe;
+                bool tagAndTool = (challenge.ReferenceId == 0 || data.UserRecipe.TagList.Any(x => x.TagId == challenge.ReferenceId))
+                    && (string.IsNullOrEmpty(challenge.ToolType) || challenge.ToolType == recipe.ToolType);
+                bool rating = data.ToRating >= Math.Max(1, challenge.Rating);
+                bool met;
+                switch (challenge.ChefChallengeType)
+                {
+                    case "NewDish": met = data.IsNew && tagAndTool; break;
+                    case "Dish": met = tagAndTool && rating; break;
+                    case "ShinyDish": met = data.IsShiny; break;
+                    case "MagicPowderDish": met = withMagicPowder && rating; break;
+                    case "SpecificDish":
+                    case "RandomOwnedDish": met = userChallenge.RecipeId == recipe.RecipeId && rating; break;
+                    default: met = false; break;
+                }
+                if (met)
+                {
+                    userChallenge.RecipeId = recipe.RecipeId;
+                    userChallenge.Recipe = recipe;
+                    userChallenge.Shiny = data.IsShiny;
+                    userChallenge.Completed = true;
+                    UserChefChallengeRecipeDao.Save(userChallenge);
+                    return userChallenge;
+                }
+            }
+            return null;
+        }
+
+        /// Gems to finish a cook: the remaining seconds over the seconds per gem of the first rush_gem row that covers them.
+        private int GetRushGem(int remainTime)
+        {
+            if (remainTime <= 0 || _rushGemList.Count == 0)
+            {
+                return 0;
+            }
+            var rows = _rushGemList.OrderBy(x => x.RemainTime).ToList();
+            var row = rows.FirstOrDefault(x => x.RemainTime >= remainTime) ?? rows.Last();
+            return (remainTime + row.SecondPerGem - 1) / row.SecondPerGem;
+        }
+
+        private void AdvanceCookSpots(int seconds)
+        {
+            foreach (var userCookSpot in UserCookSpotList.Where(x => x.Tool != null && x.RemainTime > 0))
+            {
+                int remainTime = Math.Max(0, userCookSpot.RemainTime - seconds);
+                userCookSpot.RushGem = GetRushGem(remainTime);
+                if (remainTime == 0)
+                {
+                    userCookSpot.ActionType = "Finish";
+                }
+                userCookSpot.RemainTime = remainTime;
+            }
+        }
 
         #endregion
 
@@ -631,14 +908,123 @@ namespace QUARENEX.Services
             return Get(_userShopSlotDict, slot);
         }
 
-        public int GetTotalIngredientQuantity() => throw new NotImplementedException();
-        public bool CanEarnIngredient() => throw new NotImplementedException();
-        public void DiscoverIngredient(int ingredientId) => throw new NotImplementedException();
-        public void UpgradeInventory() => throw new NotImplementedException();
-        public void BuyIngredient(UserShopSlot userShopSlot) => throw new NotImplementedException();
-        public int GetShopBuyRefreshTime() => throw new NotImplementedException();
-        public void RefreshShop() => throw new NotImplementedException();
-        public void ResetShowShopRefreshed() => throw new NotImplementedException();
+        public int GetTotalIngredientQuantity()
+        {
+            return UserIngredientList.Sum(x => x.Quantity);
+        }
+
+        /// True while storage holds less than the current level's capacity.
+        public bool CanEarnIngredient()
+        {
+            return GetTotalIngredientQuantity() < UserData.CurrentInventoryLevel.Count;
+        }
+
+        public void DiscoverIngredient(int ingredientId)
+        {
+            var userIngredient = _userIngredientDict[ingredientId];
+            userIngredient.PatternDiscovered = true;
+            UserIngredientDao.Save(userIngredient);
+        }
+
+        /// Spends the next level's price (its row's upgrade currency) and moves storage to that level.
+        public void UpgradeInventory()
+        {
+            var next = UserData.NextInventoryLevel;
+            SpendCurrency(next.UpgradeCurrencyType, next.UpgradeCurrencyAmount);
+            UserData.InventoryLevel = next.Level;
+            UserDataDao.Save(UserData);
+        }
+
+        /// Spends the offer's price (nothing for a video offer), adds the ingredient and marks the slot sold.
+        public void BuyIngredient(UserShopSlot userShopSlot)
+        {
+            var offer = userShopSlot.ShopBuyConfig;
+            if (IsCurrency(offer.UnlockType))
+            {
+                SpendCurrency(offer.UnlockType, ShopPriceWithEffects(offer.UnlockRequireAmount));
+            }
+            EarnIngredient(offer.IngredientId, offer.Quantity);
+            userShopSlot.Purchased = true;
+            UserShopSlotDao.Save(userShopSlot);
+        }
+
+        public int GetShopBuyRefreshTime()
+        {
+            return (int)GetGeneralConfig("ShopBuyRefreshTime");
+        }
+
+        /// Rolls a new offer for every unlocked slot, restarts the countdown and raises the HUD bubble.
+        public void RefreshShop()
+        {
+            UserShopSlotList.Where(x => x.IsUnlocked).ToList().ForEach(RollShopSlot);
+            UserData.ShopBuyRefreshRemainTime = GetShopBuyRefreshTime();
+            UserData.ShowShopRefreshed = true;
+            UserDataDao.Save(UserData);
+        }
+
+        public void ResetShowShopRefreshed()
+        {
+            UserData.ShowShopRefreshed = false;
+            UserDataDao.Save(UserData);
+        }
+
+        private UserShopSlot NewUserShopSlot(int slot, bool isUnlocked)
+        {
+            var userShopSlot = new UserShopSlot { Slot = slot, IsUnlocked = isUnlocked };
+            if (isUnlocked)
+            {
+                RollShopSlot(userShopSlot);
+            }
+            return userShopSlot;
+        }
+
+        /// A weighted pick among the slot's offers for the diner level; none leaves the slot empty.
+        private void RollShopSlot(UserShopSlot userShopSlot)
+        {
+            int level = UserData.DinerLevel;
+            var offer = PickByWeight(_shopBuyConfigDict.Values.Where(x => x.Slot == userShopSlot.Slot && x.StartDinerLevel <= level && level <= x.EndDinerLevel), x => x.Weight);
+            userShopSlot.ShopBuyConfigId = offer == null ? 0 : offer.ShopBuyConfigId;
+            userShopSlot.ShopBuyConfig = offer;
+            userShopSlot.Purchased = false;
+        }
+
+        /// Opens the slots the diner level has reached, each with a fresh offer.
+        private void UnlockShopSlots()
+        {
+            foreach (var userShopSlot in UserShopSlotList.Where(x => !x.IsUnlocked && x.ShopSlot != null && x.ShopSlot.UnlockDinerLevel <= UserData.DinerLevel))
+            {
+                userShopSlot.IsUnlocked = true;
+                RollShopSlot(userShopSlot);
+            }
+        }
+
+        /// Counts the offer refresh down; when it runs out the shop refreshes and the leftover seconds count on.
+        private void AdvanceShop(int seconds)
+        {
+            int remain = UserData.ShopBuyRefreshRemainTime - seconds;
+            if (remain > 0)
+            {
+                UserData.ShopBuyRefreshRemainTime = remain;
+                return;
+            }
+            RefreshShop();
+            UserData.ShopBuyRefreshRemainTime = GetShopBuyRefreshTime() - (-remain % GetShopBuyRefreshTime());
+        }
+
+        private static T PickByWeight<T>(IEnumerable<T> rows, Func<T, float> weight) where T : class
+        {
+            var list = rows.ToList();
+            float roll = SecureRandom.value * list.Sum(weight);
+            foreach (var row in list)
+            {
+                roll -= weight(row);
+                if (roll < 0)
+                {
+                    return row;
+                }
+            }
+            return list.LastOrDefault();
+        }
 
         #endregion
 
@@ -674,15 +1060,36 @@ namespace QUARENEX.Services
             UserToolDao.Save(userTool);
         }
 
-        public Tool GetTool(string toolType) => throw new NotImplementedException();
-        public void AssignUserTool(UserTool userTool) => throw new NotImplementedException();
-        public void ReadUserTool(UserTool userTool) => throw new NotImplementedException();
+        /// The type's first tool (lowest rarity, then order); its unlock level is the type's.
+        public Tool GetTool(string toolType)
+        {
+            return _toolDict.Values.Where(x => x.ToolType == toolType).OrderBy(x => x.Rarity).ThenBy(x => x.Order).FirstOrDefault();
+        }
+
+        /// Places the tool on the tool spot of its type.
+        public void AssignUserTool(UserTool userTool)
+        {
+            var userToolSpot = _userToolSpotDict[userTool.Tool.ToolType];
+            userToolSpot.ToolId = userTool.ToolId;
+            UserToolSpotDao.Save(userToolSpot);
+        }
+
+        public void ReadUserTool(UserTool userTool)
+        {
+            userTool.IsNew = false;
+            UserToolDao.Save(userTool);
+        }
+
         public bool HasNewTool(string toolType = null)
         {
             return UserToolDict.Values.Any(x => x.IsNew && x.Tool.UnlockDinerLevel <= UserData.DinerLevel
                 && (toolType == null || x.Tool.ToolType == toolType));
         }
-        public int GetUserToolGachaTime(UserTool userTool) => throw new NotImplementedException();
+        /// Seconds a cook with this tool takes.
+        public int GetUserToolGachaTime(UserTool userTool)
+        {
+            return CookTimeWithEffects(userTool.Tool.GachaTime);
+        }
 
         #endregion
 
@@ -690,7 +1097,18 @@ namespace QUARENEX.Services
 
         public Dictionary<int, UserPlayerSkill> UserPlayerSkillDict { get; private set; }
 
-        public void UpgradePlayerSkill(UserPlayerSkill userPlayerSkill) => throw new NotImplementedException();
+        /// Spends the next level's price and moves to that level; an upgraded skill is no longer new.
+        public void UpgradePlayerSkill(UserPlayerSkill userPlayerSkill)
+        {
+            var next = userPlayerSkill.NextPlayerSkillLevel;
+            SpendCurrency(next.UpgradeCurrencyType, next.UpgradeCurrencyAmount);
+            userPlayerSkill.CurrentPlayerSkillLevel = next;
+            userPlayerSkill.NextPlayerSkillLevel = _playerSkillLevelList.FirstOrDefault(x => x.PlayerSkillId == userPlayerSkill.PlayerSkillId && x.Level == next.Level + 1);
+            userPlayerSkill.IsNew = false;
+            userPlayerSkill.Level = next.Level;
+            UserPlayerSkillDao.Save(userPlayerSkill);
+        }
+
         public bool HasNewPlayerSkill()
         {
             return UserPlayerSkillDict.Values.Any(x => x.IsNew && x.PlayerSkill.UnlockDinerLevel <= UserData.DinerLevel);
@@ -734,13 +1152,23 @@ namespace QUARENEX.Services
             }
             userCustomization.IsUnlocked = true;
             UserCustomizationDao.Save(userCustomization);
+            if (userCustomization.Customization.UpdateAchievement)
+            {
+                UpdateAchievementAmount("UnlockCustomization", 1);
+            }
         }
 
-        public void ReadUserCustomization(UserCustomization userCustomization) => throw new NotImplementedException();
-        /// An empty type asks about every type.
+        public void ReadUserCustomization(UserCustomization userCustomization)
+        {
+            userCustomization.IsNew = false;
+            UserCustomizationDao.Save(userCustomization);
+        }
+
+        /// An empty type asks about every type; trigger-event items count only once owned, as the panels show them.
         public bool HasNewCustomization(string customizationType)
         {
             return UserCustomizationDict.Values.Any(x => x.IsNew && x.Customization.UnlockDinerLevel <= UserData.DinerLevel
+                && (x.Customization.UnlockType != "TriggerEvent" || x.IsUnlocked)
                 && (string.IsNullOrEmpty(customizationType) || x.Customization.CustomizationType == customizationType));
         }
 
@@ -757,9 +1185,44 @@ namespace QUARENEX.Services
 
         public List<UserAchievement> UserAchievementList { get; private set; }
 
-        public bool CanCollectUserAchievementReward(UserAchievement userAchievement) => throw new NotImplementedException();
-        public void CollectUserAchievementReward(UserAchievement userAchievement) => throw new NotImplementedException();
-        public void UpdateAchievementAmount(string achievementType, int amount) => throw new NotImplementedException();
+        /// The next level's amount is reached and a level is left to collect.
+        public bool CanCollectUserAchievementReward(UserAchievement userAchievement)
+        {
+            var achievement = userAchievement.Achievement;
+            return achievement != null && userAchievement.Level < achievement.Level && userAchievement.Amount >= achievement.Amount;
+        }
+
+        /// Pays the level's reward, moves to the next level's row and refreshes the HUD flag.
+        public void CollectUserAchievementReward(UserAchievement userAchievement)
+        {
+            var achievement = userAchievement.Achievement;
+            EarnCurrency(achievement.RewardCurrencyType, achievement.RewardCurrencyAmount);
+            var level = achievement.Level;
+            userAchievement.Achievement = AchievementList.Where(x => x.AchievementType == userAchievement.AchievementType && x.Level > level)
+                .OrderBy(x => x.Level).FirstOrDefault() ?? achievement;
+            userAchievement.Level = level;
+            UserAchievementDao.Save(userAchievement);
+            RefreshHasAchievementReward();
+        }
+
+        /// Keeps UserData.HasAchievementReward (the HUD notice) current; call after any achievement change.
+        private void RefreshHasAchievementReward()
+        {
+            UserData.HasAchievementReward = UserAchievementList.Any(CanCollectUserAchievementReward);
+        }
+
+        /// Adds to the counter of that type; a type without achievement rows counts nothing.
+        public void UpdateAchievementAmount(string achievementType, int amount)
+        {
+            var userAchievement = Get(_userAchievementDict, achievementType);
+            if (userAchievement == null)
+            {
+                return;
+            }
+            userAchievement.Amount += amount;
+            UserAchievementDao.Save(userAchievement);
+            RefreshHasAchievementReward();
+        }
 
         #endregion
 
@@ -857,16 +1320,297 @@ namespace QUARENEX.Services
             return UserData.NextDinerLevel != null && challenged.Count > 0 && challenged.All(x => x.Completed);
         }
 
-        public Npc GetRandomNpc() => throw new NotImplementedException();
-        public void ForceUpdateCurrentNpc(int npcId) => throw new NotImplementedException();
-        public TriggerEvent GetRandomTriggerEvent(string triggerEventType, int npcId) => throw new NotImplementedException();
-        public bool CanTriggerEvent(TriggerEvent triggerEvent) => throw new NotImplementedException();
-        public float GetTriggerEventOptionOutputAmount(TriggerEventOption triggerEventOption) => throw new NotImplementedException();
-        public void ApplyTriggerEventOption(TriggerEventOption triggerEventOption, int referenceId) => throw new NotImplementedException();
-        public bool CanStartFoodQuiz() => throw new NotImplementedException();
-        public void CompleteChefChallenge() => throw new NotImplementedException();
-        public void UpdateChefChallengeBubbleShown() => throw new NotImplementedException();
-        public void DinerLevelUp() => throw new NotImplementedException();
+        /// A random npc that the diner level has unlocked, or null.
+        public Npc GetRandomNpc()
+        {
+            var npcs = _npcDict.Values.Where(x => x.UnlockDinerLevel <= UserData.DinerLevel).OrderBy(x => x.NpcId).ToList();
+            return npcs.Count == 0 ? null : npcs[SecureRandom.Range(0, npcs.Count)];
+        }
+
+        /// Makes the npc the visitor now and remembers that the player has met it.
+        public void ForceUpdateCurrentNpc(int npcId)
+        {
+            TrackFirstOpenStats(string.Format(NpcMetStats, npcId));
+            SetCurrentNpc(GetNpc(npcId));
+        }
+
+        /// False until the npc's intro has played (ForceUpdateCurrentNpc).
+        public bool HasMetNpc(int npcId)
+        {
+            var userFirstOpen = Get(_userFirstOpenDict, string.Format(NpcMetStats, npcId));
+            return userFirstOpen != null && userFirstOpen.Opened;
+        }
+
+        private const string NpcMetStats = "firstmeet_npc_{0}";
+
+        /// Null (no npc) starts the wait for the next visitor.
+        private void SetCurrentNpc(Npc npc)
+        {
+            UserData.CurrentNpcId = npc == null ? 0 : npc.NpcId;
+            UserData.NpcAppearRemainTime = npc == null ? (int)GetGeneralConfig("NpcAppearTime") : 0;
+            UserData.CurrentNpc = npc;
+            UserDataDao.Save(UserData);
+        }
+
+        /// The wait starts once the tutorials are done; a random unlocked npc arrives when it runs out.
+        private void AdvanceNpc(int seconds)
+        {
+            if (UserData.CurrentNpc != null)
+            {
+                return;
+            }
+            if (!IsTutorialFinished("FinishDialog"))
+            {
+                UserData.NpcAppearRemainTime = (int)GetGeneralConfig("NpcAppearTime");
+                return;
+            }
+            UserData.NpcAppearRemainTime -= seconds;
+            if (UserData.NpcAppearRemainTime <= 0)
+            {
+                SetCurrentNpc(GetRandomNpc());
+            }
+        }
+
+        /// A random startable event of the type for the npc, or null.
+        public TriggerEvent GetRandomTriggerEvent(string triggerEventType, int npcId)
+        {
+            var events = _triggerEventDict.Values.Where(x => x.TriggerEventType == triggerEventType && x.NpcId == npcId && CanTriggerEvent(x))
+                .OrderBy(x => x.TriggerEventId).ToList();
+            return events.Count == 0 ? null : events[SecureRandom.Range(0, events.Count)];
+        }
+
+        /// The diner level is in the event's range and the player can pay its input.
+        public bool CanTriggerEvent(TriggerEvent triggerEvent)
+        {
+            int level = UserData.DinerLevel;
+            return triggerEvent != null && triggerEvent.StartDinerLevel <= level && level <= triggerEvent.EndDinerLevel
+                && (triggerEvent.InputAmount <= 0 || CanSpendCurrency(triggerEvent.InputType, triggerEvent.InputAmount));
+        }
+
+        public List<TriggerEventOption> GetTriggerEventOptionList(int triggerEventId)
+        {
+            return _triggerEventOptionList.Where(x => x.TriggerEventId == triggerEventId).OrderBy(x => x.TriggerEventOptionId).ToList();
+        }
+
+        /// A count for earnings, seconds for time effects, a fraction for percentages.
+        public float GetTriggerEventOptionOutputAmount(TriggerEventOption triggerEventOption)
+        {
+            return triggerEventOption.OutputAmount;
+        }
+
+        /// Pays the event's input, then applies the option: an earning, a customization, a refresh-time change
+        /// or a timed effect kept in the user_buff row whose buff type is the output type. An npc's event sends it away.
+        public void ApplyTriggerEventOption(TriggerEventOption triggerEventOption, int referenceId)
+        {
+            var triggerEvent = GetTriggerEvent(triggerEventOption.TriggerEventId);
+            if (triggerEvent.InputAmount > 0)
+            {
+                SpendCurrency(triggerEvent.InputType, triggerEvent.InputAmount);
+            }
+            float amount = GetTriggerEventOptionOutputAmount(triggerEventOption);
+            switch (triggerEventOption.OutputType)
+            {
+                case "EarnCoin":
+                case "EarnGem":
+                case "EarnCash":
+                case "EarnMagicPowder":
+                    EarnCurrency(triggerEventOption.OutputType.Substring(4), (int)amount);
+                    break;
+                case "EarnIngredient":
+                    EarnIngredient(referenceId, (int)amount);
+                    break;
+                case "UnlockCustomization":
+                    var userCustomization = GetUserCustomization(triggerEventOption.OutputReferenceId);
+                    if (!userCustomization.IsUnlocked)
+                    {
+                        UnlockUserCustomization(userCustomization);
+                    }
+                    break;
+                case "IncreaseShopRefreshTime":
+                case "DecreaseShopRefreshTime":
+                    int sign = triggerEventOption.OutputType == "IncreaseShopRefreshTime" ? 1 : -1;
+                    UserData.ShopBuyRefreshRemainTime = Math.Max(1, UserData.ShopBuyRefreshRemainTime + sign * (int)amount);
+                    break;
+                case "AutoMagicPowder":
+                    EarnEffectBuff("AutoMagicPowder", 1, (int)amount);
+                    break;
+                case "IncreaseCookPeriod":
+                case "DecreaseCookPeriod":
+                case "IncreaseShopPrice":
+                case "DecreaseShopPrice":
+                    EarnEffectBuff(triggerEventOption.OutputType, amount, (int)GetGeneralConfig("TriggerEventEffectTime"));
+                    break;
+                default:
+                    throw new ArgumentException("Unknown trigger event output " + triggerEventOption.OutputType);
+            }
+            var userTriggerEvent = _userTriggerEventDict[triggerEvent.TriggerEventId];
+            userTriggerEvent.TriggerCount++;
+            UserTriggerEventDao.Save(userTriggerEvent);
+            if (triggerEvent.TriggerEventType == "Npc")
+            {
+                SetCurrentNpc(null);
+            }
+            UserDataDao.Save(UserData);
+        }
+
+        private void EarnEffectBuff(string buffType, float amount, int seconds)
+        {
+            var userBuff = ActiveBuff(buffType, false);
+            userBuff.BuffAmount = amount;
+            userBuff.RemainTime += seconds;
+            UserBuffDao.Save(userBuff);
+        }
+
+        /// The user_buff row of the type; with activeOnly, null unless time is left on it.
+        private UserBuff ActiveBuff(string buffType, bool activeOnly = true)
+        {
+            return UserBuffList.FirstOrDefault(x => x.Buff != null && x.Buff.BuffType == buffType && (!activeOnly || x.RemainTime > 0));
+        }
+
+        /// A cook's seconds with the cook period effects: plus IncreaseCookPeriod's seconds, less DecreaseCookPeriod's fraction.
+        private int CookTimeWithEffects(int seconds)
+        {
+            var increase = ActiveBuff("IncreaseCookPeriod");
+            var decrease = ActiveBuff("DecreaseCookPeriod");
+            float time = seconds + (increase == null ? 0 : increase.BuffAmount);
+            return Math.Max(1, (int)Math.Round(time * (decrease == null ? 1f : 1f - decrease.BuffAmount)));
+        }
+
+        /// A shop price with the shop price effects: IncreaseShopPrice's fraction added, DecreaseShopPrice's taken off.
+        private int ShopPriceWithEffects(int price)
+        {
+            var increase = ActiveBuff("IncreaseShopPrice");
+            var decrease = ActiveBuff("DecreaseShopPrice");
+            float factor = 1f + (increase == null ? 0 : increase.BuffAmount) - (decrease == null ? 0 : decrease.BuffAmount);
+            return (int)Math.Round(price * Math.Max(0f, factor));
+        }
+
+        /// The npc's quiz for the current diner level, or null.
+        public FoodQuizConfig GetFoodQuizConfig(int npcId)
+        {
+            int level = UserData.DinerLevel;
+            return _foodQuizConfigList.FirstOrDefault(x => x.NpcId == npcId && x.StartDinerLevel <= level && level <= x.EndDinerLevel);
+        }
+
+        /// The visiting npc has a quiz at this level and the player owns enough dishes to deal it.
+        public bool CanStartFoodQuiz()
+        {
+            var foodQuizConfig = GetFoodQuizConfig(UserData.CurrentNpcId);
+            return foodQuizConfig != null && UserRecipeDict.Values.Count(x => x.IsUnlocked) >= Math.Max(1, foodQuizConfig.RecipeCount);
+        }
+
+        /// MatchTagRecord for each wished tag the dish has, plus BonusReward when it has them all.
+        public int GetFoodQuizReward(FoodQuizConfig foodQuizConfig, int matchCount, bool isWin)
+        {
+            return matchCount * foodQuizConfig.MatchTagRecord + (isWin ? foodQuizConfig.BonusReward : 0);
+        }
+
+        /// Pays the reward, counts each matched tag and a win, and sends the npc away.
+        public void CompleteFoodQuiz(FoodQuizConfig foodQuizConfig, List<Tag> matchTagList, bool isWin)
+        {
+            int reward = GetFoodQuizReward(foodQuizConfig, matchTagList.Count, isWin);
+            if (reward > 0)
+            {
+                EarnCurrency(foodQuizConfig.RewardCurrencyType, reward);
+            }
+            foreach (var tag in matchTagList)
+            {
+                var userTag = _userTagDict[tag.TagId];
+                userTag.MatchCount++;
+                UserTagDao.Save(userTag);
+            }
+            if (isWin)
+            {
+                UserStats.WinFoodQuizCount++;
+                UserStatsDao.Save(UserStats);
+            }
+            SetCurrentNpc(null);
+        }
+
+        /// Gives the new level's SpecificDish (reference id = recipe) and RandomOwnedDish (an unlocked dish, else a
+        /// reachable one) slots their dish, with the hint countdown when that dish is locked and unhinted.
+        private void SetUpChefChallenge()
+        {
+            foreach (var slot in UserChefChallengeRecipeList.Where(x => x.ChefChallengeRecipe != null && !x.Completed && x.RecipeId == 0))
+            {
+                var challenge = slot.ChefChallengeRecipe;
+                if (challenge.ChefChallengeType == "RandomOwnedDish")
+                {
+                    var taken = UserChefChallengeRecipeList.Select(x => x.RecipeId).ToList();
+                    var owned = UserRecipeDict.Values.Where(x => x.IsUnlocked && !taken.Contains(x.RecipeId)).OrderBy(x => x.RecipeId).ToList();
+                    if (owned.Count == 0)
+                    {
+                        owned = UserRecipeDict.Values.Where(x => x.Recipe != null && x.Recipe.UnlockDinerLevel <= UserData.DinerLevel && !taken.Contains(x.RecipeId)).OrderBy(x => x.RecipeId).ToList();
+                    }
+                    slot.RecipeId = owned.Count == 0 ? 0 : owned[SecureRandom.Range(0, owned.Count)].RecipeId;
+                }
+                else if (challenge.ChefChallengeType == "SpecificDish")
+                {
+                    slot.RecipeId = challenge.ReferenceId;
+                }
+                if (slot.RecipeId == 0)
+                {
+                    continue;
+                }
+                slot.Recipe = Get(RecipeDict, slot.RecipeId);
+                var userRecipe = UserRecipeDict[slot.RecipeId];
+                slot.ShowHintRemainTime = userRecipe.IsUnlocked || userRecipe.ShowHint ? 0 : slot.Recipe.ShowHintTime;
+                UserChefChallengeRecipeDao.Save(slot);
+            }
+        }
+
+        /// A challenge dish's hint shows for free when its countdown runs out.
+        private void AdvanceChefChallenge(int seconds)
+        {
+            foreach (var slot in UserChefChallengeRecipeList.Where(x => x.ShowHintRemainTime > 0 && !x.Completed))
+            {
+                slot.ShowHintRemainTime = Math.Max(0, slot.ShowHintRemainTime - seconds);
+                if (slot.ShowHintRemainTime == 0)
+                {
+                    ShowHintUserRecipe(UserRecipeDict[slot.RecipeId]);
+                }
+            }
+        }
+
+        /// Levels the diner up once every challenge dish is served.
+        public void CompleteChefChallenge()
+        {
+            if (CanCompleteChefChallenge())
+            {
+                DinerLevelUp();
+            }
+        }
+
+        public void UpdateChefChallengeBubbleShown()
+        {
+            UserData.ChefChallengeBubbleShown = true;
+            UserDataDao.Save(UserData);
+        }
+
+        /// Clears the challenge, moves to the next level (which sets up its challenge), pays the level's reward group
+        /// and asks for the level-up panel; the next challenge's bubble shows again.
+        public void DinerLevelUp()
+        {
+            var next = UserData.NextDinerLevel;
+            if (next == null)
+            {
+                return;
+            }
+            foreach (var slot in UserChefChallengeRecipeList)
+            {
+                slot.Completed = false;
+                slot.RecipeId = 0;
+                slot.Recipe = null;
+                slot.Shiny = false;
+                slot.ShowHintRemainTime = 0;
+                UserChefChallengeRecipeDao.Save(slot);
+            }
+            UserData.ChefChallengeBubbleShown = false;
+            UserData.ShowDinerLevelUp = true;
+            UserData.DinerLevel = next.Level;
+            EarnRewardGroup(next.RewardGroup);
+            UserDataDao.Save(UserData);
+        }
 
         #endregion
 
@@ -886,14 +1630,85 @@ namespace QUARENEX.Services
             return _userBuffDict[buffId];
         }
 
-        public List<GachaItemInfo> GetGachaIngredientList(int shopGachaId, ref int shopGachaConfigId) => throw new NotImplementedException();
-        public ShopGachaBonus GetShopGachaBonus(int shopGachaId) => throw new NotImplementedException();
-        public int GetShopGachaStep(UserShopGacha userShopGacha) => throw new NotImplementedException();
-        public void UseShopGachaEnergy(UserShopGacha userShopGacha) => throw new NotImplementedException();
-        public void ResetShopGachaEnergy(UserShopGacha userShopGacha) => throw new NotImplementedException();
-        public int GetShopGachaRefillGem(int shopGachaId) => throw new NotImplementedException();
-        public bool HasDoubleShopGachaBonus() => throw new NotImplementedException();
-        public void ResetVideoRetryRecoverTime() => throw new NotImplementedException();
+        /// A weighted pick of the gacha's configs for the diner level: its two ingredients with their quantities.
+        public List<GachaItemInfo> GetGachaIngredientList(int shopGachaId, ref int shopGachaConfigId)
+        {
+            int level = UserData.DinerLevel;
+            var config = PickByWeight(_shopGachaConfigList.Where(x => x.ShopGachaId == shopGachaId && x.StartDinerLevel <= level && level <= x.EndDinerLevel), x => x.Weight);
+            shopGachaConfigId = config.ShopGachaConfigId;
+            return new List<GachaItemInfo>
+            {
+                new GachaItemInfo { Ingredient = GetIngredient(config.IngredientType1, config.IngredientRarity1), IngredientQuantity = config.IngredientQuantity1 },
+                new GachaItemInfo { Ingredient = GetIngredient(config.IngredientType2, config.IngredientRarity2), IngredientQuantity = config.IngredientQuantity2 }
+            };
+        }
+
+        /// A weighted pick of the gacha's bonuses for the diner level, or null when it has none.
+        public ShopGachaBonus GetShopGachaBonus(int shopGachaId)
+        {
+            int level = UserData.DinerLevel;
+            return PickByWeight(_shopGachaBonusList.Where(x => x.ShopGachaId == shopGachaId && x.StartDinerLevel <= level && level <= x.EndDinerLevel), x => x.Weight);
+        }
+
+        public int GetShopGachaStep(UserShopGacha userShopGacha)
+        {
+            return userShopGacha.ShopGacha.Step;
+        }
+
+        /// Spends one energy; the countdown to the next energy starts if it is not running.
+        public void UseShopGachaEnergy(UserShopGacha userShopGacha)
+        {
+            userShopGacha.Energy = Math.Max(0, userShopGacha.Energy - 1);
+            if (userShopGacha.EnergyRefreshRemainTime <= 0)
+            {
+                userShopGacha.EnergyRefreshRemainTime = (int)GetGeneralConfig("ShopGachaEnergyRefreshTime");
+            }
+            UserShopGachaDao.Save(userShopGacha);
+        }
+
+        public void ResetShopGachaEnergy(UserShopGacha userShopGacha)
+        {
+            userShopGacha.Energy = userShopGacha.MaxEnergy;
+            userShopGacha.EnergyRefreshRemainTime = 0;
+            UserShopGachaDao.Save(userShopGacha);
+        }
+
+        public int GetShopGachaRefillGem(int shopGachaId)
+        {
+            return (int)GetGeneralConfig("ShopGachaRefillGem");
+        }
+
+        public bool HasDoubleShopGachaBonus()
+        {
+            return UserBuffList.Any(x => x.Buff != null && x.Buff.BuffType == "DoubleShopGachaBonus" && x.RemainTime > 0);
+        }
+
+        public void ResetVideoRetryRecoverTime()
+        {
+            UserData.VideoRetryRecoverTime = (int)GetGeneralConfig("VideoRetryRecoverTime");
+            UserDataDao.Save(UserData);
+        }
+
+        /// Energy comes back one at a time up to the maximum; the video retry cooldown and buffs run down.
+        private void AdvanceShopGacha(int seconds)
+        {
+            int period = (int)GetGeneralConfig("ShopGachaEnergyRefreshTime");
+            foreach (var userShopGacha in UserShopGachaDict.Values)
+            {
+                int remain = (userShopGacha.EnergyRefreshRemainTime > 0 ? userShopGacha.EnergyRefreshRemainTime : period) - seconds;
+                while (remain <= 0 && userShopGacha.Energy < userShopGacha.MaxEnergy)
+                {
+                    userShopGacha.Energy++;
+                    remain += period;
+                }
+                userShopGacha.EnergyRefreshRemainTime = userShopGacha.Energy < userShopGacha.MaxEnergy ? remain : 0;
+            }
+            UserData.VideoRetryRecoverTime = Math.Max(0, UserData.VideoRetryRecoverTime - seconds);
+            foreach (var userBuff in UserBuffList.Where(x => x.RemainTime > 0))
+            {
+                userBuff.RemainTime = Math.Max(0, userBuff.RemainTime - seconds);
+            }
+        }
 
         #endregion
 
@@ -921,12 +1736,132 @@ namespace QUARENEX.Services
             UserData.HasUserRefund = true;
         }
 
-        public List<StoreProduct> GetNotEnoughGemStoreProductList(string currencyType, int amount) => throw new NotImplementedException();
-        public void UpdatePurchaseCount(int storeProductId) => throw new NotImplementedException();
-        public void ReadUserStarterPack() => throw new NotImplementedException();
-        public void PurchaseUserStarterPack(StoreProduct storeProduct) => throw new NotImplementedException();
-        public void TimeoutUserStarterPack(bool accepted) => throw new NotImplementedException();
-        public void ApplyUserRefund(UserRefund userRefund) => throw new NotImplementedException();
+        /// The store's products whose first reward is that currency and covers the shortfall, smallest
+        /// first; when none covers it, the largest. Products priced in that currency are left out.
+        public List<StoreProduct> GetNotEnoughGemStoreProductList(string currencyType, int amount)
+        {
+            var offers = StoreProductList.Where(x => x.StoreType == "Store" && x.PurchaseType != currencyType)
+                .Select(x => new { Product = x, Reward = GetRewardList(x.RewardGroup).FirstOrDefault() })
+                .Where(x => x.Reward != null && x.Reward.RewardType == currencyType)
+                .OrderBy(x => x.Reward.RewardAmount).ThenBy(x => x.Product.Order).ToList();
+            var covering = offers.Where(x => x.Reward.RewardAmount >= amount).ToList();
+            return (covering.Count > 0 ? covering : offers.Skip(Math.Max(0, offers.Count - 1))).Select(x => x.Product).ToList();
+        }
+
+        public void UpdatePurchaseCount(int storeProductId)
+        {
+            var userStoreProduct = Get(_userStoreProductDict, storeProductId);
+            if (userStoreProduct == null)
+            {
+                userStoreProduct = new UserStoreProduct { StoreProductId = storeProductId };
+                _userStoreProductDict.Add(storeProductId, userStoreProduct);
+            }
+            userStoreProduct.PurchaseCount++;
+            UserStoreProductDao.Save(userStoreProduct);
+        }
+
+        /// The pack has been seen, so it no longer pops up by itself.
+        public void ReadUserStarterPack()
+        {
+            UserStarterPack.AutoPopupShown = true;
+            UserStarterPackDao.Save(UserStarterPack);
+        }
+
+        /// Grants the pack's rewards (an owned tool or customization becomes a refund); the current
+        /// offer then ends as bought.
+        public void PurchaseUserStarterPack(StoreProduct storeProduct)
+        {
+            EarnRewardGroup(storeProduct.RewardGroup);
+            if (UserStarterPack.StoreProduct != null && UserStarterPack.StoreProduct.StoreProductId == storeProduct.StoreProductId)
+            {
+                TimeoutUserStarterPack(true);
+            }
+        }
+
+        /// Ends the active offer: it cools down, then the chain goes on to the config's yes (bought)
+        /// or no next pack.
+        public void TimeoutUserStarterPack(bool purchased)
+        {
+            if (UserStarterPack.ActionType != "Active")
+            {
+                return;
+            }
+            UserStarterPack.Purchased = purchased;
+            UserStarterPack.ActionRemainTime = (int)GetGeneralConfig("StarterPackCooldownTime");
+            UserStarterPack.ActionType = "Cooldown";
+            UserStarterPackDao.Save(UserStarterPack);
+        }
+
+        /// The first pack starts once FinishDialog is done; an offer and its cooldown count down
+        /// (time left over carries into the next step).
+        private void AdvanceStarterPack(int seconds)
+        {
+            var pack = UserStarterPack;
+            if (pack.ActionType == "None" && IsTutorialFinished("FinishDialog"))
+            {
+                ActivateStarterPack(pack.StarterPackConfigId);
+            }
+            while (seconds > 0 && (pack.ActionType == "Active" || pack.ActionType == "Cooldown"))
+            {
+                int step = Math.Min(seconds, pack.ActionRemainTime);
+                seconds -= step;
+                pack.ActionRemainTime -= step;
+                if (pack.ActionRemainTime > 0)
+                {
+                    break;
+                }
+                if (pack.ActionType == "Active")
+                {
+                    TimeoutUserStarterPack(false);
+                }
+                else
+                {
+                    var config = Get(_starterPackConfigDict, pack.StarterPackConfigId);
+                    ActivateStarterPack(config == null ? 0 : pack.Purchased ? config.YesNextStarterPackConfigId : config.NoNextStarterPackConfigId);
+                }
+            }
+        }
+
+        /// Offers the config's pack for its product's BundleDuration; no such config ends the chain.
+        private void ActivateStarterPack(int starterPackConfigId)
+        {
+            var pack = UserStarterPack;
+            var config = Get(_starterPackConfigDict, starterPackConfigId);
+            var product = config == null ? null : StoreProductList.FirstOrDefault(x => x.StoreProductId == config.StoreProductId);
+            if (product == null)
+            {
+                pack.ActionRemainTime = 0;
+                pack.ActionType = "Finished";
+            }
+            else
+            {
+                pack.StarterPackConfigId = starterPackConfigId;
+                pack.StoreProduct = product;
+                pack.Purchased = false;
+                pack.AutoPopupShown = !config.AutoPopup;
+                pack.ActionRemainTime = product.BundleDuration;
+                pack.ActionType = "Active";
+            }
+            UserStarterPackDao.Save(pack);
+        }
+
+        /// Pays back the item's price in its unlock currency, once, and drops the refund.
+        public void ApplyUserRefund(UserRefund userRefund)
+        {
+            if (!_userRefundList.Remove(userRefund))
+            {
+                return;
+            }
+            var tool = userRefund.RefundType == "Tool" ? GetTool(userRefund.RefundReferenceId) : null;
+            var customization = userRefund.RefundType == "Customization" ? GetCustomization(userRefund.RefundReferenceId) : null;
+            string currencyType = tool != null ? tool.UnlockType : customization != null ? customization.UnlockType : null;
+            if (currencyType != null && IsCurrency(currencyType))
+            {
+                EarnCurrency(currencyType, tool != null ? tool.UnlockRequireAmount : customization.UnlockCurrencyAmount);
+            }
+            UserRefundDao.Delete(userRefund);
+            UserData.HasUserRefund = _userRefundList.Count > 0;
+        }
 
         #endregion
 
@@ -1058,14 +1993,52 @@ namespace QUARENEX.Services
 
         #region Facebook & mail
 
-        public void DoFacebookSave() => throw new NotImplementedException();
-        public void UpdateFacebookShared() => throw new NotImplementedException();
+        private const string FacebookSaveLevelKey = "facebook_save_diner_level";
+
+        /// Uploads the committed save to the cloud-save backend; an upload clears NeedFacebookSave
+        /// until the diner level rises past the saved one.
+        public void DoFacebookSave()
+        {
+            CommitDatabase();
+            int dinerLevel = UserData.DinerLevel;
+            MelsatraBackend.CloudSaveService.Instance.Upload(System.IO.File.ReadAllBytes(ProjectRoot.SavePath), uploaded =>
+            {
+                if (uploaded)
+                {
+                    PlayerPrefs.SetInt(FacebookSaveLevelKey, dinerLevel);
+                    UserData.NeedFacebookSave = false;
+                }
+            });
+        }
+
+        /// A save is due while the social account is connected and the cloud holds no save at the
+        /// current diner level.
+        private void AdvanceFacebookSave()
+        {
+            QUARENEXFacebookService facebookService;
+            UserData.NeedFacebookSave = Melsatra.SC.TryResolve(out facebookService) && facebookService != null
+                && facebookService.IsLoggedIn && PlayerPrefs.GetInt(FacebookSaveLevelKey) < UserData.DinerLevel;
+        }
+
+        public void UpdateFacebookShared()
+        {
+            UserStats.FacebookShared = true;
+            UserStatsDao.Save(UserStats);
+        }
         public void UpdateFacebookButtonShown()
         {
             UserStats.FacebookButtonShown = true;
             UserStatsDao.Save(UserStats);
         }
-        public void UpdateHasServerMail(bool hasServerMail, bool notify) => throw new NotImplementedException();
+        /// Sets the mail badge flag; notify raises the change even when the flag stays the same.
+        public void UpdateHasServerMail(bool hasServerMail, bool notify)
+        {
+            UserData.HasServerMail = hasServerMail;
+            if (notify)
+            {
+                UserData.RaisePropertyChanged("HasServerMail");
+            }
+        }
 
         #endregion
 
@@ -1134,6 +2107,13 @@ namespace QUARENEX.Services
         private void AdvanceTime(int seconds)
         {
             UserData.GameTime += seconds;
+            AdvanceShop(seconds);
+            AdvanceShopGacha(seconds);
+            AdvanceCookSpots(seconds);
+            AdvanceNpc(seconds);
+            AdvanceChefChallenge(seconds);
+            AdvanceStarterPack(seconds);
+            AdvanceFacebookSave();
         }
 
         #endregion

@@ -3,8 +3,8 @@
  * the reached level's reward group, then what the level unlocks: a count of new recipes, and the
  * ingredients, tools and customizations whose unlock level it is (trigger-event items left out).
  * The rows fade in one after another and the confirm button shows last; back presses it only
- * then. Confirming grants the reward group, clears ShowDinerLevelUp so the panel does not open at
- * the next start, refreshes the HUD notices and closes.
+ * then. The reward group was paid by the level-up itself; confirming clears ShowDinerLevelUp so the
+ * panel does not open at the next start, refreshes the HUD notices and closes.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -110,7 +110,6 @@ namespace QUARENEX.Views
         public void OnConfirmButtonClick()
         {
             SoundManager.PlayButtonCollect();
-            UserService.EarnRewardGroup(_dinerLevel.RewardGroup);
             var userData = UserService.UserData;
             userData.ShowDinerLevelUp = false;
             UserDataDao.Save(userData);

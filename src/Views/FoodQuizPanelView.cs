@@ -8,7 +8,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using QUARENEX.Business;
-using QUARENEX.Models;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -33,9 +32,7 @@ namespace QUARENEX.Views
         public void Init(int npcId)
         {
             _npcId = npcId;
-            var dinerLevel = UserService.UserData.DinerLevel;
-            _foodQuizConfig = FoodQuizConfigDao.GetAll()
-                .First(x => x.NpcId == npcId && x.StartDinerLevel <= dinerLevel && x.EndDinerLevel >= dinerLevel);
+            _foodQuizConfig = UserService.GetFoodQuizConfig(npcId);
             _dishList = UserService.UserRecipeDict.Values.Where(x => x.IsUnlocked)
                 .OrderBy(x => SecureRandom.value)
                 .Take(Mathf.Min(_foodQuizConfig.RecipeCount, DishButtonList.Count)).ToList();

@@ -3,8 +3,8 @@
  * carries: each match is worth the config's MatchTagRecord, and matching them all wins the quiz
  * and adds BonusReward, in the config's RewardCurrencyType. The wished tags are then revealed one
  * by one with a tick or a cross, followed by the reward and the confirm button, which back presses
- * only once it shows. Confirming pays the reward through UserService, counts a win in the stats
- * and closes.
+ * only once it shows. Confirming completes the quiz through UserService (reward, tag matches, win
+ * count, the npc leaves) and closes.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -32,6 +32,7 @@ namespace QUARENEX.Views
         private FoodQuizConfig _foodQuizConfig;
         private UserRecipe _userRecipe;
         private List<bool> _matchList;
+        private List<Tag> _matchTagList;
         private int _rewardAmount;
         private bool _isWin;
 
@@ -42,7 +43,8 @@ namespace QUARENEX.Views
             _matchList = wishTagList.Select(x => userRecipe.TagList.Any(y => y.TagId == x.TagId)).ToList();
             var matchCount = _matchList.Count(x => x);
             _isWin = matchCount == _matchList.Count;
-            _rewardAmount = matchCount * _foodQuizConfig.MatchTagRecord + (_isWin ? _foodQuizConfig.BonusReward : 0);
+            _matchTagList = wishTagList.Where((x, i) => _matchList[i]).ToList();
+            _rewardAmount = UserService.GetFoodQuizReward(_foodQuizConfig, matchCount, _isWin);
 
             DishIcon.sprite = ViewManager.GetRecipeSprite(_userRecipe.Recipe.Icon);
             for (var i = 0; i < TagContainerList.Count; i++)
@@ -85,14 +87,7 @@ namespace QUARENEX.Views
         public void OnConfirmButtonClick()
         {
             SoundManager.PlayButtonCollect();
-            if (_rewardAmount > 0)
-            {
-                UserService.EarnCurrency(_foodQuizConfig.RewardCurrencyType, _rewardAmount);
-            }
-            if (_isWin)
-            {
-                UserService.UserStats.WinFoodQuizCount++;
-            }
+            UserService.CompleteFoodQuiz(_foodQuizConfig, _matchTagList, _isWin);
             Close();
         }
 

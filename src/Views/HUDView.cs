@@ -339,6 +339,10 @@ namespace QUARENEX.Views
 			if (_userData.CurrentNpc != null) {
 				NpcIcon.sprite = ViewManager.UIAtlas.GetSprite("icon_task_npc_" + _userData.CurrentNpc.NpcId);
 				NpcIcon.SetNativeSize();
+				if (!UserService.HasMetNpc(_userData.CurrentNpc.NpcId)) {
+					ViewManager.NpcIntroPanelView.Show();
+					ViewManager.NpcIntroPanelView.Init(_userData.CurrentNpc.NpcId);
+				}
 			}
 		}
 

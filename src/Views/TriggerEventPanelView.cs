@@ -6,9 +6,7 @@
  * open beneath it, because the result panel closes both behind its scene switch.
  */
 using System.Collections.Generic;
-using System.Linq;
 using QUARENEX.Business;
-using QUARENEX.Models;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,8 +32,7 @@ namespace QUARENEX.Views
         {
             _triggerEvent = triggerEvent;
             _selectedOption = null;
-            // No UserService member lists an event's options, so they are read from their config.
-            _optionList = TriggerEventOptionDao.GetAll().Where(x => x.TriggerEventId == _triggerEvent.TriggerEventId).ToList();
+            _optionList = UserService.GetTriggerEventOptionList(_triggerEvent.TriggerEventId);
 
             NpcIcon.sprite = ViewManager.UIAtlas.GetSprite("icon_task_npc_" + _triggerEvent.NpcId);
             InputContainer.SetActive(_triggerEvent.InputAmount > 0);
