@@ -119,6 +119,8 @@ namespace QUARENEX.Tests
         public void J9_CollectingRevealsTheDishesPaysAndSavesTheNewRecipe()
         {
             string dataDir = TestGame.StartPlayed();
+            // Set-up: the diner's challenge is already met, so no dish goes to it and all are served.
+            TestGame.Service.UserChefChallengeRecipeList.ForEach(x => x.Completed = true);
             Cook(1);
             TestGame.Run("wait 60");
             int coins = TestGame.Service.UserData.UserCoin;
@@ -241,6 +243,25 @@ namespace QUARENEX.Tests
             Assert.Equal(3, service.GetUserRecipe(2).GemStep);
             Assert.Equal(gems + 1, service.UserData.UserGem);
             Assert.Null(service.GetUserRecipe(2).NextRecipeRating);
+        }
+
+        [Fact]
+        public void DishesMeetingOpenChallengeSlotsGoToTheChallenge()
+        {
+            TestGame.StartPlayed();
+            var slots = TestGame.Service.UserChefChallengeRecipeList.Where(x => x.ChefChallengeRecipe != null).ToList();
+            var dishes = CookAndCollect("Pan", 1, 2);
+            Assert.Equal(new[] { "NewDish", "Dish", null }, dishes.Select(x => x.UserChefChallengeRecipe?.ChefChallengeRecipe.ChefChallengeType));
+            Assert.Equal(new[] { 1, 2, 2 }, dishes.Select(x => x.ChefChallengeRecipeProgress));
+            Assert.Same(slots[0], dishes[0].UserChefChallengeRecipe);
+            Assert.Equal((2, true), (slots[0].RecipeId, slots[0].Completed));
+            TestGame.Service.EarnMagicPowder(1);
+            TestGame.Service.StartUserCookSpot(Spot(1), TestGame.Service.GetUserToolSpot("Pot"), TestGame.Service.GetIngredient(1), TestGame.Service.GetIngredient(3), true);
+            TestGame.Service.RushUserCookSpot(Spot(1));
+            var powdered = TestGame.Service.CollectUserCookSpot(Spot(1));
+            Assert.Equal("MagicPowderDish", powdered[0].UserChefChallengeRecipe.ChefChallengeRecipe.ChefChallengeType);
+            Assert.NotNull(powdered[0].MagicPowderEffect);
+            Assert.True(TestGame.Service.CanCompleteChefChallenge());
         }
 
         [Fact]

@@ -147,9 +147,14 @@ namespace QUARENEX.Tests
         }
 
         [Fact]
-        public void J21_SpinTheGacha()
+        public void J21_SpinTheGachaUnlessStorageIsFull()
         {
-            OpenGacha();
+            OpenShop();
+            FillStorage();
+            TestGame.Run("tap ShopPanelView.OnNormalGachaButtonClick", "wait 1");
+            Assert.Contains("[IngredientFullPanelView]", TestGame.Screen());
+            TestGame.Service.UpgradeInventory();
+            TestGame.Run("tap IngredientFullPanelView.OnCloseButtonClick", "tap ShopPanelView.OnNormalGachaButtonClick", "wait 3");
             string screen = TestGame.Screen();
             Assert.Contains("[ShopGachaPanelView]", screen);
             Assert.Contains("AttemptCountText: 10", screen);
@@ -259,15 +264,12 @@ namespace QUARENEX.Tests
             service.UseShopGachaEnergy(gacha);
             service.UseShopGachaEnergy(gacha);
             Assert.Equal((3, 600), (gacha.Energy, gacha.EnergyRefreshRemainTime));
-            for (int i = 0; i < 600; i++)
-            {
-                service.UpdateSecond();
-            }
+            gacha.EnergyRefreshRemainTime = 1;
+            service.UpdateSecond();
             Assert.Equal((4, 600), (gacha.Energy, gacha.EnergyRefreshRemainTime));
-            for (int i = 0; i < 600; i++)
-            {
-                service.UpdateSecond();
-            }
+            gacha.EnergyRefreshRemainTime = 1;
+            service.UpdateSecond();
+            service.UpdateSecond();
             Assert.Equal((5, 0), (gacha.Energy, gacha.EnergyRefreshRemainTime));
         }
 

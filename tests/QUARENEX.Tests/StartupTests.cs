@@ -3,11 +3,14 @@
  * key and the quit panel, played through the host; then the rules they rest on.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Melsatra;
-using Melsatra.Data;
 using QUARENEX.Managers;
 using QUARENEX.Models;
+using QUARENEX.Views;
 using UnityEngine;
 using Xunit;
 
@@ -24,14 +27,17 @@ namespace QUARENEX.Tests
                 "wait 1", "tap CreatePlayerPanelView.OnConfirmPlayerButtonClick", "wait 2");
         }
 
-        /// Presses back until no panel is listed (closing what's new may open the starter pack).
+        /// Set-up: closes the panels that opened at start (what's new and whatever its close or the
+        /// first seconds bring up), top first, so the back key meets an empty panel list.
         private static void CloseStartPanels()
         {
-            for (int i = 0; i < 5 && Views.HasDisplayPanel(); i++)
+            var list = (List<BasePanelView>)typeof(ViewManager).GetField("_DisplayPanelList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Views);
+            for (int i = 0; i < 10 && list.Count > 0; i++)
             {
-                TestGame.Run("back", "wait 1");
+                list[list.Count - 1].Close();
+                TestGame.Run("wait 1");
             }
-            Assert.False(Views.HasDisplayPanel());
+            Assert.Empty(list);
         }
 
         /// Runs the commands and returns what the game printed meanwhile.
@@ -186,14 +192,17 @@ namespace QUARENEX.Tests
         public void J53_WhatsNewOpensItsNewsLinksAndSupportMail()
         {
             TestGame.StartPlayed();
+            CloseStartPanels();
             TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnWhatsNewButtonClick", "tap WhatsNewPanelView.OnOpenWhatsNewButtonClick");
             Assert.True(Views.WhatsNewPanelView.WhatsNewContainer.activeSelf);
-            TestGame.Run("tap WhatsNewPanelView.OnCloseWhatsNewButtonClick");
+            TestGame.Run("back");
             Assert.False(Views.WhatsNewPanelView.WhatsNewContainer.activeSelf);
             Assert.Contains("OpenURL: http", Printed("tap WhatsNewPanelView.OnTTBButtonClick"));
             string mail = Printed("tap WhatsNewPanelView.OnMailButtonClick");
             Assert.Contains("OpenURL: mailto:support@gamestudio.example?subject=Support%20For%20QUARENEX&body=", mail);
             Assert.Contains("Version%3a1.0.0", mail, StringComparison.OrdinalIgnoreCase);
+            TestGame.Run("back");
+            Assert.DoesNotContain("[WhatsNewPanelView]", TestGame.Screen());
         }
 
         [Fact]
@@ -217,8 +226,6 @@ namespace QUARENEX.Tests
         public void J55_BackKeyInAPlayedGame()
         {
             TestGame.StartPlayed();
-            TestGame.Run("back");
-            Assert.DoesNotContain("[WhatsNewPanelView]", TestGame.Screen());
             CloseStartPanels();
             TestGame.Run("tap HUDView.OnOptionButtonClick", "back", "wait 1");
             Assert.Contains("[OptionPanelView]", TestGame.Screen());
@@ -276,7 +283,7 @@ namespace QUARENEX.Tests
             service.CheckFinishTutorial("PreShopDialog");
             Assert.True(service.IsTutorialStarted("ShopButtonArrow"));
             Assert.False(service.CheckStartTutorial("PreShopDialog"));
-            Assert.Equal(22, service.UserTutorialDict.Count);
+            Assert.Equal(service.UserTutorialDict.Count, UserTutorialDao.GetAll().Count());
         }
 
         [Fact]

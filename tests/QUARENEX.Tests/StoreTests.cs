@@ -103,7 +103,7 @@ namespace QUARENEX.Tests
         {
             TestGame.StartPlayed();
             Assert.Equal("Active", S.UserStarterPack.ActionType);
-            TestGame.Run("tap HUDView.OnStarterPackButtonClick");
+            TestGame.Run("tap WhatsNewPanelView.OnCloseButtonClick");
             string screen = TestGame.Screen();
             Assert.Contains("Starter Pack", screen);
             Assert.Contains("Worth $ 15!", screen);
@@ -176,6 +176,8 @@ namespace QUARENEX.Tests
             Assert.True(S.UserData.NeedFacebookSave);
             foreach (var userChefChallengeRecipe in S.UserChefChallengeRecipeList.Where(x => x.ChefChallengeRecipe != null))
             {
+                userChefChallengeRecipe.Recipe = S.RecipeDict.Values.First(x => x.UnlockDinerLevel <= 1);
+                userChefChallengeRecipe.RecipeId = userChefChallengeRecipe.Recipe.RecipeId;
                 userChefChallengeRecipe.Completed = true;
             }
             S.UserData.ChefChallengeBubbleShown = true;
@@ -225,19 +227,23 @@ namespace QUARENEX.Tests
         [Fact]
         public void J47_CheatGridEarnsTogglesLevelsAndResets()
         {
-            string dataDir = TestGame.StartPlayed();
+            TestGame.StartPlayed();
             ProjectApplicationDetails.CurrentDetails.EnableCheat = true;
             TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1");
             Assert.Contains("Now: Lv 1", TestGame.Screen());
             int coin = S.UserData.UserCoin;
             TestGame.Run("tap OptionPanelView.OnEarnCoinButtonClick", "tap OptionPanelView.OnCheatIAPButtonClick",
-                "tap OptionPanelView.OnSkipStarterPackButtonClick", "tap OptionPanelView.OnRefreshShopButtonClick");
+                "tap OptionPanelView.OnCheatSkipVideoButtonClick", "tap OptionPanelView.OnSkipStarterPackButtonClick",
+                "tap OptionPanelView.OnRefreshShopButtonClick");
             Assert.Equal(coin + 50000, S.UserData.UserCoin);
-            TestGame.Run("tap OptionPanelView.OnForceNextDinerLevelButtonClick");
             Assert.Contains("Cheat buy IAP: on", TestGame.Screen());
+            Assert.Contains("Skip Video: on", TestGame.Screen());
             Assert.Equal("Cooldown", S.UserStarterPack.ActionType);
+            TestGame.Run("tap OptionPanelView.OnNextDinerLevelButtonClick", "wait 1");
             Assert.Equal(2, S.UserData.DinerLevel);
-            TestGame.Run("tap OptionPanelView.OnResetButtonClick", "tap OptionPanelView.OnResetButtonClick", "wait 1");
+            Assert.Contains("[DinerLevelUpPanelView]", TestGame.Screen());
+            TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnResetButtonClick",
+                "tap OptionPanelView.OnResetButtonClick", "wait 1");
             Assert.Equal(1, S.UserData.DinerLevel);
             Assert.Contains("[CreatePlayerPanelView]", TestGame.Screen());
         }

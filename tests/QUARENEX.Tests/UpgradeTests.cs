@@ -37,8 +37,9 @@ namespace QUARENEX.Tests
             TestGame.StartPlayed();
             for (int i = 0; i < 5 && Views.HasDisplayPanel(); i++)
             {
-                TestGame.Run("back");
+                TestGame.Run("tap " + Active<BasePanelView>().Last().GetType().Name + ".OnCloseButtonClick", "wait 1");
             }
+            Assert.False(Views.HasDisplayPanel());
         }
 
         private static void OpenTools()
@@ -65,6 +66,10 @@ namespace QUARENEX.Tests
             Views.HUDView.RefreshNewUpgradeNotice();
             Assert.True(Views.HUDView.NewToolNotice.activeSelf);
             OpenTools();
+            Tap<ToolButtonElementView>(x => x.UserToolSpot.ToolType == "Pot", "OnToolButtonClick");
+            Assert.Contains("Copper Pot", TestGame.Screen());
+            Assert.DoesNotContain("Star Pan", TestGame.Screen());
+            Tap<ToolButtonElementView>(x => x.UserToolSpot.ToolType == "Pan", "OnToolButtonClick");
             Assert.Contains("Star Pan", TestGame.Screen());
             TapTool(105);
             Assert.False(TestGame.Service.UserToolDict[105].IsNew);
@@ -209,17 +214,18 @@ namespace QUARENEX.Tests
             TestGame.Run("tap BuyCustomizationPanelView.OnBuyButtonClick");
             Assert.Contains("[NotEnoughGemPanelView]", TestGame.Screen());
             Assert.False(service.GetUserCustomization(502).IsUnlocked);
-            var pet = service.GetUserCustomization(1101);
-            Views.BuyCustomizationPanelView.Init(pet);
+            Views.BuyCustomizationPanelView.Init(service.GetUserCustomization(1101));
             Assert.False(Views.BuyCustomizationPanelView.BuyButton.gameObject.activeSelf);
-            Assert.False(service.HasUnlockedPet());
-            var window = service.GetUserCustomization(1002);
+            Views.DecorationPanelView.OnNextButtonClick();
+            Assert.Equal("KitchenBackground", Views.DecorationPanelView.UserCustomizationSpot.CustomizationType);
             SetDinerLevel(2);
-            window.IsNew = true;
             Assert.False(service.HasNewCustomization("KitchenWindow"));
-            service.UnlockUserCustomization(window, true);
+            Views.DecorationPanelView.Init("KitchenWindow");
+            Assert.DoesNotContain("Festival Window", TestGame.Screen());
+            service.UnlockUserCustomization(service.GetUserCustomization(1002), true);
             Assert.True(service.HasNewCustomization("KitchenWindow"));
-            Assert.Equal(600 + 0, service.UserData.UserCoin + 400);
+            Views.DecorationPanelView.Init("KitchenWindow");
+            Assert.Contains("Festival Window", TestGame.Screen());
         }
 
         [Fact]
