@@ -1,9 +1,12 @@
 /*
  * Starts the game on the stand-in host: `dotnet run --project examples/Host [-- --data DIR]` builds
  * the scene with its save in DIR (default save/) and then reads one command a line from standard
- * input (see Commands) until "quit" or the end of the input.
+ * input (see Commands) until "quit" or the end of the input. Leaving saves the game, as the app
+ * going to the background does, so the next start catches up only the time it was closed.
  */
 using System;
+using Melsatra;
+using QUARENEX.Services;
 
 namespace QUARENEX.Host
 {
@@ -34,6 +37,7 @@ namespace QUARENEX.Host
                     Console.WriteLine(output);
                 }
             }
+            SC.Resolve<UserService>()?.CommitDatabase();
         }
     }
 }

@@ -646,8 +646,9 @@ namespace QUARENEX.Services
             userCookSpot.Ingredient2Id = ingredient2.IngredientId;
             userCookSpot.ActionType = "Cook";
             userCookSpot.WithMagicPowder = withMagicPowder;
-            userCookSpot.RushGem = GetRushGem(GetUserToolGachaTime(UserToolDict[userToolSpot.ToolId]));
-            userCookSpot.RemainTime = GetUserToolGachaTime(UserToolDict[userToolSpot.ToolId]);
+            int gachaTime = GetUserToolGachaTime(UserToolDict[userToolSpot.ToolId]);
+            userCookSpot.RushGem = GetRushGem(gachaTime);
+            userCookSpot.RemainTime = gachaTime;
             userCookSpot.Tool = GetTool(userToolSpot.ToolId);
             UserCookSpotDao.Save(userCookSpot);
         }
@@ -850,7 +851,7 @@ namespace QUARENEX.Services
         /// Gems to finish a cook: the remaining seconds over the seconds per gem of the first rush_gem row that covers them.
         private int GetRushGem(int remainTime)
         {
-            if (remainTime <= 0 || _rushGemList.Count == 0)
+            if (remainTime <= 0)
             {
                 return 0;
             }

@@ -64,7 +64,7 @@ namespace QUARENEX.Views
             StoreTitleText.text = UserService.GetUIText("StoreProductPanelText1");
             // Takes the first vertical layout among the children and sets its anchored y to 0, so
             // every opening starts from the same scroll position.
-            var rectTransform = GetComponentInChildren<VerticalLayoutGroup>().GetComponent<RectTransform>();
+            var rectTransform = GetComponentInChildren<VerticalLayoutGroup>(true).GetComponent<RectTransform>();
             rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, 0);
 
             // Show All is offered again on each opening, because the rows below return to their

@@ -181,7 +181,9 @@ namespace QUARENEX.Tests
             string dataDir = TestGame.StartPlayed();
             TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnSettingButtonClick",
                 "tap SettingPanelView.OnLanguageButtonClick", "tap SettingPanelView.OnFRButtonClick");
-            Assert.Contains("MusicText: [FR] Music: [FR] Off", TestGame.Screen());
+            string screen = TestGame.Screen();
+            Assert.Contains("MusicText: [FR] Music: [FR] Off", screen);
+            Assert.Contains("LockedText: [FR] Reach level", screen);
 
             TestGame.Start(dataDir);
             Assert.Contains("LoadingText: Chargement...", TestGame.Screen());

@@ -50,7 +50,8 @@ namespace QUARENEX.Tests
         public void J40_MoneyProductFailsUnpaid_CashProductSpendsAndGrants()
         {
             TestGame.StartPlayed();
-            OpenStore();
+            TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnStoreProductButtonClick", "wait 1");
+            Assert.Contains("StoreTitleText: Store", TestGame.Screen());
             int gem = S.UserData.UserGem, cash = S.UserData.UserCash;
             TestGame.Run("tap StoreProductElementView#1.OnBuyButtonClick");
             Assert.Contains("The purchase could not be completed.", TestGame.Screen());

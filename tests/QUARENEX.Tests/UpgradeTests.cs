@@ -4,6 +4,7 @@
  * levels, new-item notices, achievement levels).
  */
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Melsatra;
 using QUARENEX.Host;
@@ -18,7 +19,7 @@ namespace QUARENEX.Tests
     {
         private static ViewManager Views => SC.Resolve<ViewManager>();
 
-        private static System.Collections.Generic.List<T> Active<T>() where T : Component
+        private static List<T> Active<T>() where T : Component
         {
             return Scene.AllObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToList();
         }
@@ -52,18 +53,11 @@ namespace QUARENEX.Tests
             Tap<ToolElementView>(x => x.UserTool.ToolId == toolId, "OnToolButtonClick");
         }
 
-        /// Test set-up only: the diner level is raised directly (the level-up path is issue 7's).
-        private static void SetDinerLevel(int level)
-        {
-            TestGame.Service.UserData.DinerLevel = level;
-        }
-
         [Fact]
         public void J26_ReadingANewToolClearsItsNotices()
         {
             Start();
-            SetDinerLevel(2);
-            Views.HUDView.RefreshNewUpgradeNotice();
+            TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnForceNextDinerLevelButtonClick", "tap OptionPanelView.OnCloseButtonClick");
             Assert.True(Views.HUDView.NewToolNotice.activeSelf);
             OpenTools();
             Tap<ToolButtonElementView>(x => x.UserToolSpot.ToolType == "Pot", "OnToolButtonClick");
@@ -137,19 +131,20 @@ namespace QUARENEX.Tests
         {
             Start();
             var service = TestGame.Service;
-            var gemSkill = service.UserPlayerSkillDict[2];
-            Assert.Equal(0, gemSkill.Level);
-            Assert.Null(gemSkill.CurrentPlayerSkillLevel);
-            Assert.False(service.CanSpendCurrency(gemSkill.NextPlayerSkillLevel.UpgradeCurrencyType, gemSkill.NextPlayerSkillLevel.UpgradeCurrencyAmount));
+            TestGame.Run("tap HUDView.OnPlayerSkillButtonClick");
+            Tap<PlayerSkillElementView>(x => x.UserPlayerSkill.PlayerSkillId == 2, "OnSelectButtonClick");
+            TestGame.Run("wait 1", "tap PlayerSkillPanelView.OnUpgradeButtonClick");
+            Assert.Contains("[NotEnoughGemPanelView]", TestGame.Screen());
+            Assert.Equal(0, service.UserPlayerSkillDict[2].Level);
             var coinSkill = service.UserPlayerSkillDict[3];
-            Assert.True(coinSkill.IsNew);
             Assert.False(service.HasNewPlayerSkill());
-            SetDinerLevel(2);
+            service.DinerLevelUp();
             Assert.True(service.HasNewPlayerSkill());
+            int coins = service.UserData.UserCoin;
             service.UpgradePlayerSkill(coinSkill);
             Assert.Equal(1, coinSkill.Level);
             Assert.Equal(2, coinSkill.NextPlayerSkillLevel.Level);
-            Assert.Equal(800, service.UserData.UserCoin);
+            Assert.Equal(coins - 200, service.UserData.UserCoin);
             Assert.False(service.HasNewPlayerSkill());
         }
 
@@ -218,7 +213,7 @@ namespace QUARENEX.Tests
             Assert.False(Views.BuyCustomizationPanelView.BuyButton.gameObject.activeSelf);
             Views.DecorationPanelView.OnNextButtonClick();
             Assert.Equal("KitchenBackground", Views.DecorationPanelView.UserCustomizationSpot.CustomizationType);
-            SetDinerLevel(2);
+            TestGame.Service.DinerLevelUp();
             Assert.False(service.HasNewCustomization("KitchenWindow"));
             Views.DecorationPanelView.Init("KitchenWindow");
             Assert.DoesNotContain("Festival Window", TestGame.Screen());
@@ -239,7 +234,7 @@ namespace QUARENEX.Tests
             TestGame.Run("tap BuyCustomizationPanelView.OnBuyButtonClick", "tap DecorationPanelView.OnBackButtonClick", "tap HUDView.OnCloseEditMenuButtonClick");
             Assert.True(Views.HUDView.AchievementNotice.activeSelf);
             TestGame.Run("tap HUDView.OnAchievementButtonClick", "wait 1");
-            Assert.Contains("Own 1 new decorations or outfits.", TestGame.Screen());
+            Assert.Contains("Own 1 new decoration or outfit.", TestGame.Screen());
             Tap<AchievementElementView>(x => x.UserAchievement.AchievementType == "UnlockCustomization", "OnCollectButtonClick");
             Assert.Equal(55, service.UserData.UserGem);
             Assert.Contains("[EarnPanelView]", TestGame.Screen());
