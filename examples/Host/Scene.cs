@@ -118,6 +118,14 @@ namespace QUARENEX.Host
             { "RecipeDetailPanelView.FVProgressContainer", new[] { "FVProgress", "FVProgressText" } },
             { "RecipeDetailPanelView.GemProgressContainer", new[] { "GemProgress", "GemProgressText" } },
             { "RecipeIndexElementView.LockedContainer", new[] { "UnlockDinerLevelText" } },
+            { "TriggerEventPanelView.InputContainer", new[] { "InputIcon", "InputAmountText" } },
+            { "TriggerEventResultPanelView.EarnContainer", new[] { "EarnIcon", "EarnTypeText", "EarnAmountText" } },
+            { "TriggerEventResultPanelView.EffectContainer", new[] { "EffectIcon", "EffectText" } },
+            { "TriggerEventResultPanelView.CustomizationContainer", new[] { "CustomizationIcon" } },
+            { "FoodQuizResultPanelView.RewardContainer", new[] { "RewardIcon", "RewardAmountText" } },
+            { "ChefChallengeRecipeDetailPanelView.TagContainer", new[] { "TagIcon", "TagNameText" } },
+            { "ChefChallengeRecipeDetailPanelView.ToolContainer", new[] { "ToolIcon", "ToolNameText" } },
+            { "ChefChallengePanelView.CompleteContainer", new[] { "RotateBg", "CompleteBanner", "CompleteBannerText", "DinerLevelIcon", "DinerLevelText", "CompleteButton" } },
         };
 
         /// Inner containers that the scene keeps hidden until their panel opens them, by "OwnerType.Field".
@@ -273,6 +281,11 @@ namespace QUARENEX.Host
                 if (key == "GachaRecipeResultPanelView.RecipeBanner")
                 {
                     ((Component)field.GetValue(component)).gameObject.AddComponent<CanvasGroup>();
+                }
+                if (key == "ServerMailPanelView.CacheElementObject")
+                {
+                    // The mailbox's pool of spare rows is out of sight.
+                    ((Component)field.GetValue(component)).gameObject.SetActive(false);
                 }
                 if (Nested.TryGetValue(key, out var inner))
                 {

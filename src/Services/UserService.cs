@@ -651,6 +651,7 @@ namespace QUARENEX.Services
             userCookSpot.RemainTime = gachaTime;
             userCookSpot.Tool = GetTool(userToolSpot.ToolId);
             UserCookSpotDao.Save(userCookSpot);
+            CheckFinishTutorial("BubbleCookArrow");
         }
 
         /// Finishes the cook at once; the view has already spent the gems.
@@ -660,6 +661,7 @@ namespace QUARENEX.Services
             userCookSpot.RushGem = 0;
             userCookSpot.RemainTime = 0;
             UserCookSpotDao.Save(userCookSpot);
+            CheckFinishTutorial("BubbleRushArrow");
         }
 
         /// Rolls the dishes for the spot's tool and ingredients, applies them to the recipes and the chef challenge, and empties the spot.
@@ -695,6 +697,7 @@ namespace QUARENEX.Services
                 data.ChefChallengeRecipeProgress = UserChefChallengeRecipeList.Count(x => x.ChefChallengeRecipe != null && x.Completed);
                 list.Add(data);
             }
+            CheckFinishTutorial("BubbleCollectArrow");
             UserStats.CookCount++;
             UserStatsDao.Save(UserStats);
             UserDataDao.Save(UserData);

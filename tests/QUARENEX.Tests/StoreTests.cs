@@ -4,6 +4,7 @@
  * host's scene; then the rules of the shortfall offers, the starter pack chain and refunds.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Melsatra;
@@ -26,7 +27,7 @@ namespace QUARENEX.Tests
             Assert.Contains("[StoreProductPanelView]", TestGame.Screen());
         }
 
-        private static System.Collections.Generic.List<T> Active<T>() where T : Component
+        private static List<T> Active<T>() where T : Component
         {
             return QUARENEX.Host.Scene.AllObjects().Where(x => x.activeInHierarchy).Select(x => x.GetComponent<T>()).Where(x => x != null).ToList();
         }
@@ -205,6 +206,7 @@ namespace QUARENEX.Tests
             TestGame.Run("tap ServerMailElementView#2.OnRewardButtonClick", "tap EarnPanelView.OnConfirmButtonClick");
             Assert.Equal(gem + 30, S.UserData.UserGem);
             Assert.DoesNotContain("m1", File.ReadAllText(Path.Combine(dataDir, "mail.json")));
+            Assert.DoesNotContain("Thanks for playing", TestGame.Screen());
             TestGame.Run("tap ServerMailElementView#1.OnRewardButtonClick", "tap EarnPanelView.OnConfirmButtonClick");
             Assert.Equal(gem + 40, S.UserData.UserGem);
             Assert.Contains("1 / 30", TestGame.Screen());

@@ -88,8 +88,9 @@ namespace QUARENEX.Tests
             }
             else
             {
-                Assert.Equal(2, TestGame.Service.GetUserIngredient(1).Quantity - 3);
+                Assert.Equal(3 + 2, TestGame.Service.GetUserIngredient(1).Quantity);
             }
+            Assert.True(Views.IsKitchenMap());
             Assert.Null(TestGame.Service.UserData.CurrentNpc);
             Assert.False(Views.HUDView.NpcButton.gameObject.activeSelf);
         }
