@@ -270,7 +270,7 @@ namespace QUARENEX.Services
             foreach (var userShopSlot in UserShopSlotList)
             {
                 userShopSlot.ShopSlot = Get(_shopSlotDict, userShopSlot.Slot);
-                userShopSlot.ShopBuyConfig = Get(_shopBuyConfigDict, userShopSlot.ShopBuyConfigId);
+                PriceShopSlot(userShopSlot);
             }
             foreach (var userShopGacha in UserShopGachaDict.Values)
             {
@@ -635,12 +635,15 @@ namespace QUARENEX.Services
         {
             EarnIngredient(ingredient1.IngredientId, -1);
             EarnIngredient(ingredient2.IngredientId, -1);
-            if (withMagicPowder)
+            // While the AutoMagicPowder effect lasts, every cook gets magic powder for free.
+            bool autoMagicPowder = ActiveBuff("AutoMagicPowder") != null;
+            if (withMagicPowder && !autoMagicPowder)
             {
                 SpendCurrency("MagicPowder", 1);
                 UserStats.UseMagicPowderCount++;
                 UserStatsDao.Save(UserStats);
             }
+            withMagicPowder |= autoMagicPowder;
             userCookSpot.ToolId = userToolSpot.ToolId;
             userCookSpot.Ingredient1Id = ingredient1.IngredientId;
             userCookSpot.Ingredient2Id = ingredient2.IngredientId;
@@ -945,7 +948,7 @@ namespace QUARENEX.Services
             var offer = userShopSlot.ShopBuyConfig;
             if (IsCurrency(offer.UnlockType))
             {
-                SpendCurrency(offer.UnlockType, ShopPriceWithEffects(offer.UnlockRequireAmount));
+                SpendCurrency(offer.UnlockType, offer.UnlockRequireAmount);
             }
             EarnIngredient(offer.IngredientId, offer.Quantity);
             userShopSlot.Purchased = true;
@@ -988,8 +991,25 @@ namespace QUARENEX.Services
             int level = UserData.DinerLevel;
             var offer = PickByWeight(_shopBuyConfigDict.Values.Where(x => x.Slot == userShopSlot.Slot && x.StartDinerLevel <= level && level <= x.EndDinerLevel), x => x.Weight);
             userShopSlot.ShopBuyConfigId = offer == null ? 0 : offer.ShopBuyConfigId;
-            userShopSlot.ShopBuyConfig = offer;
+            // Slots made on the first launch come before the buff rows, when no effect can be on.
+            userShopSlot.PriceModifier = UserBuffList == null ? 1f : ShopPriceFactor();
+            PriceShopSlot(userShopSlot);
             userShopSlot.Purchased = false;
+        }
+
+        /// The slot carries its offer at the price its modifier sets, so the shop shows and spends one price.
+        private void PriceShopSlot(UserShopSlot userShopSlot)
+        {
+            var offer = Get(_shopBuyConfigDict, userShopSlot.ShopBuyConfigId);
+            if (offer != null && userShopSlot.PriceModifier > 0 && userShopSlot.PriceModifier != 1f)
+            {
+                offer = new ShopBuyConfig
+                {
+                    ShopBuyConfigId = offer.ShopBuyConfigId, Slot = offer.Slot, IngredientId = offer.IngredientId, Quantity = offer.Quantity,
+                    UnlockType = offer.UnlockType, UnlockRequireAmount = (int)Math.Round(offer.UnlockRequireAmount * userShopSlot.PriceModifier)
+                };
+            }
+            userShopSlot.ShopBuyConfig = offer;
         }
 
         /// Opens the slots the diner level has reached, each with a fresh offer.
@@ -1440,9 +1460,17 @@ namespace QUARENEX.Services
                     break;
                 case "IncreaseCookPeriod":
                 case "DecreaseCookPeriod":
+                    EarnEffectBuff(triggerEventOption.OutputType, amount, (int)GetGeneralConfig("TriggerEventEffectTime"));
+                    break;
                 case "IncreaseShopPrice":
                 case "DecreaseShopPrice":
                     EarnEffectBuff(triggerEventOption.OutputType, amount, (int)GetGeneralConfig("TriggerEventEffectTime"));
+                    foreach (var userShopSlot in UserShopSlotList.Where(x => !x.Purchased))
+                    {
+                        userShopSlot.PriceModifier = ShopPriceFactor();
+                        PriceShopSlot(userShopSlot);
+                        UserShopSlotDao.Save(userShopSlot);
+                    }
                     break;
                 default:
                     throw new ArgumentException("Unknown trigger event output " + triggerEventOption.OutputType);
@@ -1480,13 +1508,12 @@ namespace QUARENEX.Services
             return Math.Max(1, (int)Math.Round(time * (decrease == null ? 1f : 1f - decrease.BuffAmount)));
         }
 
-        /// A shop price with the shop price effects: IncreaseShopPrice's fraction added, DecreaseShopPrice's taken off.
-        private int ShopPriceWithEffects(int price)
+        /// The shop price factor of the effects: IncreaseShopPrice's fraction added, DecreaseShopPrice's taken off.
+        private float ShopPriceFactor()
         {
             var increase = ActiveBuff("IncreaseShopPrice");
             var decrease = ActiveBuff("DecreaseShopPrice");
-            float factor = 1f + (increase == null ? 0 : increase.BuffAmount) - (decrease == null ? 0 : decrease.BuffAmount);
-            return (int)Math.Round(price * Math.Max(0f, factor));
+            return Math.Max(0f, 1f + (increase == null ? 0 : increase.BuffAmount) - (decrease == null ? 0 : decrease.BuffAmount));
         }
 
         /// The npc's quiz for the current diner level, or null.

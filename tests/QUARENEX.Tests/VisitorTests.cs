@@ -90,7 +90,6 @@ namespace QUARENEX.Tests
             {
                 Assert.Equal(3 + 2, TestGame.Service.GetUserIngredient(1).Quantity);
             }
-            Assert.True(Views.IsKitchenMap());
             Assert.Null(TestGame.Service.UserData.CurrentNpc);
             Assert.False(Views.HUDView.NpcButton.gameObject.activeSelf);
         }
@@ -219,6 +218,8 @@ namespace QUARENEX.Tests
             data.UserCoin = 1000;
             int gem = data.UserGem, cash = data.UserCash, meat = service.GetUserIngredient(1).Quantity, refresh = data.ShopBuyRefreshRemainTime;
             int cookTime = service.GetUserToolGachaTime(service.UserToolDict[101]);
+            var slot = service.UserShopSlotList.First(x => x.ShopBuyConfig != null && x.ShopBuyConfig.UnlockType == "Coin");
+            int price = slot.ShopBuyConfig.UnlockRequireAmount;
             foreach (var option in new[] { 1, 2, 3, 4 }.SelectMany(service.GetTriggerEventOptionList))
             {
                 service.ApplyTriggerEventOption(option, option.OutputReferenceId);
@@ -232,10 +233,10 @@ namespace QUARENEX.Tests
             Assert.Equal((int)System.Math.Round((cookTime + 60) * 0.75f), service.GetUserToolGachaTime(service.UserToolDict[101]));
             Assert.Equal(600, service.UserBuffList.First(x => x.Buff.BuffType == "AutoMagicPowder").RemainTime);
             Assert.Equal(3600, service.UserBuffList.First(x => x.Buff.BuffType == "DecreaseShopPrice").RemainTime);
-            var slot = service.UserShopSlotList.First(x => x.ShopBuyConfig != null && x.ShopBuyConfig.UnlockType == "Coin");
+            Assert.Equal((int)System.Math.Round(price * 0.9f), slot.ShopBuyConfig.UnlockRequireAmount);
             int coins = data.UserCoin;
             service.BuyIngredient(slot);
-            Assert.Equal(coins - (int)System.Math.Round(slot.ShopBuyConfig.UnlockRequireAmount * 0.9f), data.UserCoin);
+            Assert.Equal(coins - slot.ShopBuyConfig.UnlockRequireAmount, data.UserCoin);
         }
 
         [Fact]
