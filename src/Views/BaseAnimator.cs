@@ -1,8 +1,8 @@
 /*
  * Shared part of the animators over a Spine SkeletonGraphic. The skeleton data is loaded from
- * Resources by path, once per path. Track 0 plays one clip at a time: Play replaces the clip, an
- * optional callback runs when it completes, Append queues a clip after the current one and Stop
- * clears the track. CurrentClip names the clip the track is playing, null when it is empty.
+ * Resources by path, once per path. Track 0 plays one clip at a time: PlayAnimation replaces the clip (once
+ * unless looped), an optional callback runs when it completes, AppendAnimation queues a clip after the
+ * current one and StopAnimation clears the track. CurrentClip names the clip the track is playing, null when it is empty.
  */
 using System;
 using Spine.Unity;
@@ -36,7 +36,7 @@ namespace QUARENEX.Views
             SkeletonGraphic.Initialize(true);
         }
 
-        protected void Play(string animationName, bool loop, Action onComplete)
+        public void PlayAnimation(string animationName, bool loop = false, Action onComplete = null)
         {
             var entry = SkeletonGraphic.AnimationState.SetAnimation(0, animationName, loop);
             if (onComplete != null)
@@ -45,12 +45,12 @@ namespace QUARENEX.Views
             }
         }
 
-        protected void Append(string animationName, bool loop)
+        public void AppendAnimation(string animationName, bool loop)
         {
             SkeletonGraphic.AnimationState.AddAnimation(0, animationName, loop, 0f);
         }
 
-        protected void Stop()
+        public void StopAnimation()
         {
             SkeletonGraphic.AnimationState.ClearTracks();
         }

@@ -9,16 +9,11 @@ namespace QUARENEX.Views
         public void Init(int npcId, string animationName, bool loop, bool hide = false)
         {
             LoadSkeleton("Animations/SkeletonData/Npc/npc_" + npcId + "_SkeletonData");
-            Play(animationName, loop, null);
+            PlayAnimation(animationName, loop);
             if (hide)
             {
                 gameObject.SetActive(false);
             }
-        }
-
-        public void PlayAnimation(string animationName, bool loop = false)
-        {
-            Play(animationName, loop, null);
         }
     }
 }

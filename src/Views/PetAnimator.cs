@@ -9,7 +9,7 @@ namespace QUARENEX.Views
         public void Init(int customizationId, string animationName, bool loop)
         {
             LoadSkeleton("Animations/SkeletonData/Pet/pet_" + customizationId + "_SkeletonData");
-            Play(animationName, loop, null);
+            PlayAnimation(animationName, loop);
         }
     }
 }

@@ -12,11 +12,6 @@ namespace QUARENEX.Views
             LoadSkeleton(skeletonDataPath);
         }
 
-        public void PlayAnimation(string animationName, bool loop)
-        {
-            Play(animationName, loop, null);
-        }
-
         public void UpdatePlayerSkin(int headId, int bodyId, int hatId)
         {
         }

@@ -3,7 +3,6 @@
  * (None, Cook, CookBuff or Finish); one-shot clips such as Tap, Rush or GachaCollect can report
  * their completion. CurrentAnimation names the clip actually playing.
  */
-using System;
 using QUARENEX.Business;
 
 namespace QUARENEX.Views
@@ -18,22 +17,7 @@ namespace QUARENEX.Views
         public void Init(Tool tool, string startAnimation)
         {
             LoadSkeleton("Animations/SkeletonData/Tool/" + tool.AnimatorName + "_SkeletonData");
-            Play(startAnimation, true, null);
-        }
-
-        public void PlayAnimation(string animationName, bool loop = false, Action onComplete = null)
-        {
-            Play(animationName, loop, onComplete);
-        }
-
-        public void AppendAnimation(string animationName, bool loop)
-        {
-            Append(animationName, loop);
-        }
-
-        public void StopAnimation()
-        {
-            Stop();
+            PlayAnimation(startAnimation, true);
         }
     }
 }
