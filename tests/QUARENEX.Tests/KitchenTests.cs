@@ -75,6 +75,21 @@ namespace QUARENEX.Tests
         }
 
         [Fact]
+        public void TheCookRushAndCollectArrowsFinishInTurn()
+        {
+            TestGame.Start();
+            var service = TestGame.Service;
+            service.CheckFinishTutorial("IntroDialog2");
+            Assert.True(service.IsTutorialStarted("BubbleCookArrow"));
+            service.StartUserCookSpot(Spot(1), service.GetUserToolSpot("Pan"), service.GetIngredient(1), service.GetIngredient(2), false);
+            Assert.True(service.IsTutorialFinished("BubbleCookArrow") && service.IsTutorialStarted("BubbleRushArrow"));
+            service.RushUserCookSpot(Spot(1));
+            Assert.True(service.IsTutorialFinished("BubbleRushArrow") && service.IsTutorialStarted("BubbleCollectArrow"));
+            service.CollectUserCookSpot(Spot(1));
+            Assert.True(service.IsTutorialFinished("BubbleCollectArrow"));
+        }
+
+        [Fact]
         public void J7_PickingTheToolAndAToolInUseIsNotAvailable()
         {
             TestGame.StartPlayed();

@@ -237,6 +237,11 @@ namespace QUARENEX.Tests
             int coins = data.UserCoin;
             service.BuyIngredient(slot);
             Assert.Equal(coins - slot.ShopBuyConfig.UnlockRequireAmount, data.UserCoin);
+            int powder = data.UserMagicPowder;
+            var spot = service.UserCookSpotList.First(x => x.Spot == 1);
+            service.StartUserCookSpot(spot, service.GetUserToolSpot("Pan"), service.GetIngredient(1), service.GetIngredient(2), false);
+            Assert.True(spot.WithMagicPowder);
+            Assert.Equal(powder, data.UserMagicPowder);
         }
 
         [Fact]
