@@ -74,6 +74,12 @@ namespace QUARENEX.Views
             }
 
             var cookSpotView = ViewManager.MapView.GetCookSpotView(UserCookSpot);
+            // As on the world spot, a tap while a rush or collect plays is ignored, so nothing is paid twice.
+            string playing = cookSpotView.ToolAnimator.CurrentAnimation;
+            if (playing == "Rush" || playing == "RushBuff" || playing == "GachaCollect")
+            {
+                return;
+            }
             if (UserCookSpot.RemainTime > 0)
             {
                 cookSpotView.PlayRushAnimation();

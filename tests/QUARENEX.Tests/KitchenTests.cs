@@ -124,6 +124,7 @@ namespace QUARENEX.Tests
             Assert.Equal(price - 1, TestGame.Service.UserData.UserGem);
             TestGame.Service.UserData.UserGem = 20;
             TapSpot(1);
+            TapSpot(1);
             TestGame.Run("wait 5");
             Assert.Equal(0, Spot(1).RemainTime);
             Assert.Equal(20 - price, TestGame.Service.UserData.UserGem);
