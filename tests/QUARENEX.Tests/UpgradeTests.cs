@@ -161,7 +161,7 @@ namespace QUARENEX.Tests
             Assert.Equal(2, buff.UserBuff.BuffId);
             TestGame.Run("wait 60");
             Assert.InRange(buff.UserBuff.RemainTime, 3530, 3545);
-            Assert.Contains("Double gacha ingredients for 0 h", TestGame.Screen());
+            Assert.Contains("Double gacha ingredients for 58 min.", TestGame.Screen());
             TestGame.Run("wait 3600");
             Assert.Empty(Active<HUDBuffElementView>());
         }
