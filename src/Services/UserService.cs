@@ -127,7 +127,7 @@ namespace QUARENEX.Services
             RecipeDict = Index(RecipeDao.GetAll(), x => x.RecipeId);
             _recipeRatingDict = Index(RecipeRatingDao.GetAll(), x => x.Rating);
             _rewardDict = RewardDao.GetAll().GroupBy(x => x.RewardGroup).ToDictionary(g => g.Key, g => g.OrderBy(x => x.RewardId).ToList());
-            _rushGemList = RushGemConfigDao.GetAll().ToList();
+            _rushGemList = RushGemConfigDao.GetAll().OrderBy(x => x.RemainTime).ToList();
             _shopBuyConfigDict = Index(ShopBuyConfigDao.GetAll(), x => x.ShopBuyConfigId);
             _shopGachaDict = Index(ShopGachaDao.GetAll(), x => x.ShopGachaId);
             _shopGachaBonusList = ShopGachaBonusDao.GetAll().ToList();
@@ -301,8 +301,7 @@ namespace QUARENEX.Services
                 LinkUserAchievement(userAchievement);
             }
             RefreshHasAchievementReward();
-            var starterPackConfig = Get(_starterPackConfigDict, UserStarterPack.StarterPackConfigId);
-            UserStarterPack.StoreProduct = starterPackConfig == null ? null : StoreProductList.FirstOrDefault(x => x.StoreProductId == starterPackConfig.StoreProductId);
+            UserStarterPack.StoreProduct = GetStarterPackProduct(UserStarterPack.StarterPackConfigId);
             UserData.CurrentNpc = GetNpc(UserData.CurrentNpcId);
             UserData.HasUserRefund = _userRefundList.Count > 0;
             RefreshLevels();
@@ -327,8 +326,14 @@ namespace QUARENEX.Services
         private void LinkUserPlayerSkill(UserPlayerSkill userPlayerSkill)
         {
             userPlayerSkill.PlayerSkill = Get(_playerSkillDict, userPlayerSkill.PlayerSkillId);
-            userPlayerSkill.CurrentPlayerSkillLevel = _playerSkillLevelList.FirstOrDefault(x => x.PlayerSkillId == userPlayerSkill.PlayerSkillId && x.Level == userPlayerSkill.Level);
-            userPlayerSkill.NextPlayerSkillLevel = _playerSkillLevelList.FirstOrDefault(x => x.PlayerSkillId == userPlayerSkill.PlayerSkillId && x.Level == userPlayerSkill.Level + 1);
+            LinkPlayerSkillLevels(userPlayerSkill, userPlayerSkill.Level);
+        }
+
+        /// Sets the rows of the given level and the one after, before the level itself changes.
+        private void LinkPlayerSkillLevels(UserPlayerSkill userPlayerSkill, int level)
+        {
+            userPlayerSkill.CurrentPlayerSkillLevel = _playerSkillLevelList.FirstOrDefault(x => x.PlayerSkillId == userPlayerSkill.PlayerSkillId && x.Level == level);
+            userPlayerSkill.NextPlayerSkillLevel = _playerSkillLevelList.FirstOrDefault(x => x.PlayerSkillId == userPlayerSkill.PlayerSkillId && x.Level == level + 1);
         }
 
         /// The achievement row shown is the next level's, or the top one once every level is collected.
@@ -540,20 +545,19 @@ namespace QUARENEX.Services
                         }
                         break;
                     case "Buff":
-                        EarnBuff(reward);
+                        ExtendBuff(_userBuffDict[reward.RewardReferenceId], reward.RewardAmount, reward.RewardDuration);
                         break;
                     default:
-                        throw new NotImplementedException("Reward type " + reward.RewardType);
+                        throw new ArgumentException("Unknown reward type " + reward.RewardType);
                 }
             }
         }
 
-        /// A booster reward: the buff (reference id) takes the reward's amount and its duration is added to the time left.
-        private void EarnBuff(Reward reward)
+        /// A booster reward or a timed event effect: the buff takes the amount and the seconds are added to its time left.
+        private void ExtendBuff(UserBuff userBuff, float amount, int seconds)
         {
-            var userBuff = _userBuffDict[reward.RewardReferenceId];
-            userBuff.BuffAmount = reward.RewardAmount;
-            userBuff.RemainTime += reward.RewardDuration;
+            userBuff.BuffAmount = amount;
+            userBuff.RemainTime += seconds;
             UserBuffDao.Save(userBuff);
         }
 
@@ -678,7 +682,7 @@ namespace QUARENEX.Services
             var toolConfig = _toolConfigList.Where(x => x.ToolType == tool.ToolType && x.IngredientRarity <= rarity)
                 .OrderByDescending(x => x.IngredientRarity).FirstOrDefault();
             int dishCount = toolConfig == null ? 1 : toolConfig.DishCount;
-            var effect = userCookSpot.WithMagicPowder ? RollMagicPowderEffect() : null;
+            var effect = userCookSpot.WithMagicPowder ? PickByWeight(_magicPowderEffectList, x => x.Weight) : null;
             string effectType = effect == null ? null : effect.EffectType;
             int refundIngredientId = 0;
             if (effectType == "RefundIngredient")
@@ -806,20 +810,6 @@ namespace QUARENEX.Services
             return CheatForceShiny || UserData.NextShinyRemainCount == 0;
         }
 
-        private MagicPowderEffect RollMagicPowderEffect()
-        {
-            float roll = SecureRandom.value * _magicPowderEffectList.Sum(x => x.Weight);
-            foreach (var effect in _magicPowderEffectList)
-            {
-                roll -= effect.Weight;
-                if (roll <= 0)
-                {
-                    return effect;
-                }
-            }
-            return _magicPowderEffectList.LastOrDefault();
-        }
-
         /// Completes the first open challenge slot of the next diner level that the dish meets, or returns null.
         private UserChefChallengeRecipe MatchChefChallenge(GachaRecipeData data, bool withMagicPowder)
         {
@@ -861,8 +851,7 @@ namespace QUARENEX.Services
             {
                 return 0;
             }
-            var rows = _rushGemList.OrderBy(x => x.RemainTime).ToList();
-            var row = rows.FirstOrDefault(x => x.RemainTime >= remainTime) ?? rows.Last();
+            var row = _rushGemList.FirstOrDefault(x => x.RemainTime >= remainTime) ?? _rushGemList.Last();
             return (remainTime + row.SecondPerGem - 1) / row.SecondPerGem;
         }
 
@@ -1126,8 +1115,7 @@ namespace QUARENEX.Services
         {
             var next = userPlayerSkill.NextPlayerSkillLevel;
             SpendCurrency(next.UpgradeCurrencyType, next.UpgradeCurrencyAmount);
-            userPlayerSkill.CurrentPlayerSkillLevel = next;
-            userPlayerSkill.NextPlayerSkillLevel = _playerSkillLevelList.FirstOrDefault(x => x.PlayerSkillId == userPlayerSkill.PlayerSkillId && x.Level == next.Level + 1);
+            LinkPlayerSkillLevels(userPlayerSkill, next.Level);
             userPlayerSkill.IsNew = false;
             userPlayerSkill.Level = next.Level;
             UserPlayerSkillDao.Save(userPlayerSkill);
@@ -1456,15 +1444,15 @@ namespace QUARENEX.Services
                     UserData.ShopBuyRefreshRemainTime = Math.Max(1, UserData.ShopBuyRefreshRemainTime + sign * (int)amount);
                     break;
                 case "AutoMagicPowder":
-                    EarnEffectBuff("AutoMagicPowder", 1, (int)amount);
+                    ExtendBuff(ActiveBuff("AutoMagicPowder", false), 1, (int)amount);
                     break;
                 case "IncreaseCookPeriod":
                 case "DecreaseCookPeriod":
-                    EarnEffectBuff(triggerEventOption.OutputType, amount, (int)GetGeneralConfig("TriggerEventEffectTime"));
+                    ExtendBuff(ActiveBuff(triggerEventOption.OutputType, false), amount, (int)GetGeneralConfig("TriggerEventEffectTime"));
                     break;
                 case "IncreaseShopPrice":
                 case "DecreaseShopPrice":
-                    EarnEffectBuff(triggerEventOption.OutputType, amount, (int)GetGeneralConfig("TriggerEventEffectTime"));
+                    ExtendBuff(ActiveBuff(triggerEventOption.OutputType, false), amount, (int)GetGeneralConfig("TriggerEventEffectTime"));
                     foreach (var userShopSlot in UserShopSlotList.Where(x => !x.Purchased))
                     {
                         userShopSlot.PriceModifier = ShopPriceFactor();
@@ -1483,14 +1471,6 @@ namespace QUARENEX.Services
                 SetCurrentNpc(null);
             }
             UserDataDao.Save(UserData);
-        }
-
-        private void EarnEffectBuff(string buffType, float amount, int seconds)
-        {
-            var userBuff = ActiveBuff(buffType, false);
-            userBuff.BuffAmount = amount;
-            userBuff.RemainTime += seconds;
-            UserBuffDao.Save(userBuff);
         }
 
         /// The user_buff row of the type; with activeOnly, null unless time is left on it.
@@ -1711,7 +1691,7 @@ namespace QUARENEX.Services
 
         public bool HasDoubleShopGachaBonus()
         {
-            return UserBuffList.Any(x => x.Buff != null && x.Buff.BuffType == "DoubleShopGachaBonus" && x.RemainTime > 0);
+            return ActiveBuff("DoubleShopGachaBonus") != null;
         }
 
         public void ResetVideoRetryRecoverTime()
@@ -1858,7 +1838,7 @@ namespace QUARENEX.Services
         {
             var pack = UserStarterPack;
             var config = Get(_starterPackConfigDict, starterPackConfigId);
-            var product = config == null ? null : StoreProductList.FirstOrDefault(x => x.StoreProductId == config.StoreProductId);
+            var product = GetStarterPackProduct(starterPackConfigId);
             if (product == null)
             {
                 pack.ActionRemainTime = 0;
@@ -1874,6 +1854,12 @@ namespace QUARENEX.Services
                 pack.ActionType = "Active";
             }
             UserStarterPackDao.Save(pack);
+        }
+
+        private StoreProduct GetStarterPackProduct(int starterPackConfigId)
+        {
+            var config = Get(_starterPackConfigDict, starterPackConfigId);
+            return config == null ? null : StoreProductList.FirstOrDefault(x => x.StoreProductId == config.StoreProductId);
         }
 
         /// Pays back the item's price in its unlock currency, once, and drops the refund.
