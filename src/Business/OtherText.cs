@@ -1,20 +1,13 @@
 /*
- * A text keyed by type and reference id, one column per language.
+ * A text keyed by type and reference id; the language columns are in LocalizedText.
  */
 
 namespace QUARENEX.Business
 {
-    public class OtherText
+    public class OtherText : LocalizedText
     {
         public int OtherTextId { get; set; }
         public string OtherTextType { get; set; }
         public int ReferenceId { get; set; }
-        public string TextEN { get; set; }
-        public string TextZHTW { get; set; }
-        public string TextZHCN { get; set; }
-        public string TextJP { get; set; }
-        public string TextKR { get; set; }
-        public string TextFR { get; set; }
-        public string TextRU { get; set; }
     }
 }

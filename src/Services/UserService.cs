@@ -51,10 +51,10 @@ namespace QUARENEX.Services
         private Dictionary<int, TriggerEvent> _triggerEventDict;
         private List<TriggerEventOption> _triggerEventOptionList;
         private List<TriggerEventScene> _triggerEventSceneList;
-        private Dictionary<string, string[]> _uiText;
-        private Dictionary<(string, int), string[]> _otherText;
-        private Dictionary<(int, string), string[]> _recipeText;
-        private Dictionary<string, string[]> _tutorialText;
+        private Dictionary<string, UIText> _uiText;
+        private Dictionary<(string, int), OtherText> _otherText;
+        private Dictionary<(int, string), RecipeText> _recipeText;
+        private Dictionary<string, TutorialText> _tutorialText;
         private Dictionary<string, int> _tutorialNpc;
         private readonly HashSet<string> _missingTexts = new HashSet<string>();
 
@@ -142,11 +142,11 @@ namespace QUARENEX.Services
             _triggerEventDict = Index(TriggerEventDao.GetAll(), x => x.TriggerEventId);
             _triggerEventOptionList = TriggerEventOptionDao.GetAll().ToList();
             _triggerEventSceneList = TriggerEventSceneDao.GetAll().ToList();
-            _uiText = Index(UITextDao.GetAll(), x => x.UITextName, x => Texts(x.TextEN, x.TextZHTW, x.TextZHCN, x.TextFR, x.TextJP, x.TextKR, x.TextRU));
-            _otherText = Index(OtherTextDao.GetAll(), x => (x.OtherTextType, x.ReferenceId), x => Texts(x.TextEN, x.TextZHTW, x.TextZHCN, x.TextFR, x.TextJP, x.TextKR, x.TextRU));
-            _recipeText = Index(RecipeTextDao.GetAll(), x => (x.RecipeId, x.RecipeTextType), x => Texts(x.TextEN, x.TextZHTW, x.TextZHCN, x.TextFR, x.TextJP, x.TextKR, x.TextRU));
+            _uiText = Index(UITextDao.GetAll(), x => x.UITextName);
+            _otherText = Index(OtherTextDao.GetAll(), x => (x.OtherTextType, x.ReferenceId));
+            _recipeText = Index(RecipeTextDao.GetAll(), x => (x.RecipeId, x.RecipeTextType));
             var tutorialTexts = TutorialTextDao.GetAll().OrderBy(x => x.TutorialTextId).ToList();
-            _tutorialText = Index(tutorialTexts, x => x.TutorialName, x => Texts(x.TextEN, x.TextZHTW, x.TextZHCN, x.TextFR, x.TextJP, x.TextKR, x.TextRU));
+            _tutorialText = Index(tutorialTexts, x => x.TutorialName);
             _tutorialNpc = Index(tutorialTexts, x => x.TutorialName, x => x.NpcId);
         }
 
@@ -1917,15 +1917,10 @@ namespace QUARENEX.Services
             return Text(Get(_tutorialText, tutorialName), "Tutorial " + tutorialName);
         }
 
-        private static string[] Texts(params string[] texts)
-        {
-            return texts;
-        }
-
         /// A missing row or an empty column reads as an empty string; a missing row is logged once.
-        private string Text(string[] texts, string key)
+        private string Text(LocalizedText text, string key)
         {
-            if (texts == null)
+            if (text == null)
             {
                 if (_missingTexts.Add(key))
                 {
@@ -1933,7 +1928,7 @@ namespace QUARENEX.Services
                 }
                 return string.Empty;
             }
-            return texts[Array.IndexOf(Languages, CurrentLanguage)] ?? string.Empty;
+            return text.GetText(CurrentLanguage) ?? string.Empty;
         }
 
         #endregion
