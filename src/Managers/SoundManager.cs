@@ -1,8 +1,7 @@
 /*
  * The game's sound service, registered in SC. This build has no audio output, so nothing is
- * played: it keeps the music track last asked for, the two volumes and whether sound is paused
- * (for an ad), and the button and effect calls do nothing. The volumes start from the ones the
- * settings panel kept in PlayerPrefs.
+ * played: it keeps only the two volumes, which start from the ones the settings panel kept in
+ * PlayerPrefs; the music, effect, button, pause and resume calls do nothing.
  */
 using UnityEngine;
 
@@ -16,14 +15,11 @@ namespace QUARENEX.Managers
             SoundVolume = PlayerPrefs.GetFloat("sound_volume");
         }
 
-        public string CurrentMusic { get; private set; }
         public float MusicVolume { get; set; }
         public float SoundVolume { get; set; }
-        public bool IsPaused { get; private set; }
 
         public void PlayMusic(string musicName)
         {
-            CurrentMusic = musicName;
         }
 
         public void Play(string soundName)
@@ -44,12 +40,10 @@ namespace QUARENEX.Managers
 
         public void Pause()
         {
-            IsPaused = true;
         }
 
         public void Resume()
         {
-            IsPaused = false;
         }
     }
 }

@@ -1,11 +1,8 @@
 /*
  * The once-a-second game clock. Each full second of game time it calls UserService.UpdateSecond,
- * which ticks the game's countdowns, and then runs the update job each game object registered
- * through AddUpdateJob. A view's Dispose clears its object's job through ClearUpdateJob.
+ * which ticks the game's countdowns. No view registers an update job of its own in this build, so
+ * ClearUpdateJob, which a view's Dispose calls, has nothing to clear.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using QUARENEX.Services;
 using Melsatra;
 using UnityEngine;
@@ -14,17 +11,10 @@ namespace QUARENEX.Managers
 {
     public class UpdateManager : MonoBehaviour
     {
-        private readonly Dictionary<GameObject, Action> _updateJobs = new Dictionary<GameObject, Action>();
         private float _elapsed;
-
-        public void AddUpdateJob(GameObject owner, Action job)
-        {
-            _updateJobs[owner] = job;
-        }
 
         public void ClearUpdateJob(GameObject owner)
         {
-            _updateJobs.Remove(owner);
         }
 
         private void Update()
@@ -38,11 +28,6 @@ namespace QUARENEX.Managers
                 if (userService != null)
                 {
                     userService.UpdateSecond();
-                }
-                // A job may register or clear jobs, so it runs over a copy.
-                foreach (var job in _updateJobs.Values.ToList())
-                {
-                    job();
                 }
             }
         }

@@ -9,7 +9,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using QUARENEX.Business;
 using QUARENEX.Models;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,12 +23,11 @@ namespace QUARENEX.Views
         public Button ConfirmButton;
 
         private List<DinerLevelUpElementView> _elementList = new List<DinerLevelUpElementView>();
-        private DinerLevel _dinerLevel;
 
         public void Init()
         {
             var level = UserService.UserData.DinerLevel;
-            _dinerLevel = DinerLevelDao.GetAll().First(x => x.Level == level);
+            var dinerLevel = DinerLevelDao.GetAll().First(x => x.Level == level);
             DinerLevelText.text = level.ToString();
             ConfirmButton.gameObject.SetActive(false);
             SoundManager.Play("SFX_reward");
@@ -41,7 +39,7 @@ namespace QUARENEX.Views
             }
             _elementList.Clear();
 
-            foreach (var reward in UserService.GetRewardList(_dinerLevel.RewardGroup))
+            foreach (var reward in UserService.GetRewardList(dinerLevel.RewardGroup))
             {
                 switch (reward.RewardType)
                 {
