@@ -2,7 +2,7 @@
  * Stands in for PoolManager's SpawnPool: a MonoBehaviour whose GameObject holds the despawned
  * instances. The host fills prefabs (name -> prefab). Spawn reuses a despawned instance of the same
  * prefab or clones it, parents and activates it; Despawn deactivates it and moves it under a parent.
- * It registers in PoolManager.Pools under poolName, or its GameObject's name when poolName is empty.
+ * It registers in PoolManager.Pools under its GameObject's name.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -12,28 +12,21 @@ namespace PathologicalGames
 {
     public class SpawnPool : MonoBehaviour
     {
-        public string poolName;
-
         public readonly Dictionary<string, Transform> prefabs = new Dictionary<string, Transform>();
 
         private readonly Dictionary<Transform, Transform> _prefabOf = new Dictionary<Transform, Transform>();
         private readonly List<Transform> _despawned = new List<Transform>();
 
-        private string Key
-        {
-            get { return string.IsNullOrEmpty(poolName) ? gameObject.name : poolName; }
-        }
-
         private void Awake()
         {
-            PoolManager.Pools[Key] = this;
+            PoolManager.Pools[name] = this;
         }
 
         private void OnDestroy()
         {
-            if (PoolManager.Pools.TryGetValue(Key, out var pool) && pool == this)
+            if (PoolManager.Pools.TryGetValue(name, out var pool) && pool == this)
             {
-                PoolManager.Pools.Remove(Key);
+                PoolManager.Pools.Remove(name);
             }
         }
 

@@ -15,11 +15,5 @@ namespace Pixio
         {
             return Melsatra.PropertyWeakSubscription.Subscribe(source, property, handler);
         }
-
-        public static IDisposable Subscribe<TSource, TProp>(this TSource source, Expression<Func<TProp>> property, Action<object> handler, object state)
-            where TSource : INotifyPropertyChanged
-        {
-            return Melsatra.PropertyWeakSubscription.Subscribe(source, property, handler, state);
-        }
     }
 }

@@ -5,24 +5,9 @@ namespace Pixio
 {
     public static class SC
     {
-        public static void RegisterSingleton<T>(T service)
-        {
-            Melsatra.SC.RegisterSingleton(service);
-        }
-
-        public static T Resolve<T>()
-        {
-            return Melsatra.SC.Resolve<T>();
-        }
-
         public static bool TryResolve<T>(out T service)
         {
             return Melsatra.SC.TryResolve(out service);
-        }
-
-        public static void Clear()
-        {
-            Melsatra.SC.Clear();
         }
     }
 }

@@ -5,7 +5,6 @@
  * key. Every value goes into the SQL as a parameter; Execute's "?" marks become parameters too.
  */
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -107,16 +106,6 @@ namespace SQLite4Unity3d
             return Run("DELETE FROM \"" + map.Name + "\" WHERE \"" + map.Key.Name + "\" = @p0", new[] { map.Key.Property.GetValue(obj) });
         }
 
-        public int InsertAll(IEnumerable objects)
-        {
-            return RunAll(objects, Insert);
-        }
-
-        public int UpdateAll(IEnumerable objects)
-        {
-            return RunAll(objects, Update);
-        }
-
         public void BeginTransaction()
         {
             _transaction = _connection.BeginTransaction();
@@ -152,36 +141,6 @@ namespace SQLite4Unity3d
         public void Dispose()
         {
             Close();
-        }
-
-        private int RunAll(IEnumerable objects, Func<object, int> action)
-        {
-            bool own = _transaction == null;
-            if (own)
-            {
-                BeginTransaction();
-            }
-            try
-            {
-                int count = 0;
-                foreach (var obj in objects)
-                {
-                    count += action(obj);
-                }
-                if (own)
-                {
-                    Commit();
-                }
-                return count;
-            }
-            catch
-            {
-                if (own)
-                {
-                    Rollback();
-                }
-                throw;
-            }
         }
 
         private int Run(string sql, object[] values)

@@ -46,11 +46,6 @@ namespace UnityEngine
             return _gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return _gameObject.GetComponentInParent<T>();
-        }
-
         /// Destroys this component alone (Destroy of a component).
         internal void DestroyAlone()
         {

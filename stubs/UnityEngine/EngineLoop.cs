@@ -116,16 +116,6 @@ namespace UnityEngine
             }
         }
 
-        /// Steps until that much unscaled time has passed.
-        public static void Run(float seconds)
-        {
-            double end = _unscaledTime + seconds;
-            while (_unscaledTime + Epsilon < end)
-            {
-                Step();
-            }
-        }
-
         /// Destroys every object at once and clears the PlayerPrefs cache, the Resources registry,
         /// pressed keys and the time; FrameTime and the Frame subscribers are kept.
         public static void Reset()

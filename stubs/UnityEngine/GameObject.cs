@@ -124,19 +124,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (var t = _transform; t != null; t = t._parent)
-            {
-                var c = t._gameObject.GetComponent<T>();
-                if (c != null && t._gameObject._activeInHierarchy)
-                {
-                    return c;
-                }
-            }
-            return default(T);
-        }
-
         private bool Collect<T>(List<T> found, bool includeInactive, bool firstOnly)
         {
             if (!includeInactive && !_activeInHierarchy)

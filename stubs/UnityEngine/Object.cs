@@ -108,11 +108,6 @@ namespace UnityEngine
             EngineLoop.QueueDestroy(obj);
         }
 
-        /// There are no scenes to load here, so every object stays anyway.
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
-
         internal void DestroyNow()
         {
             if (_destroyed)

@@ -1,6 +1,6 @@
 /*
  * Stands in for UnityEngine.Time: game time advanced by the frame loop (EngineLoop.Step), scaled by
- * timeScale, and unscaled time; realtimeSinceStartup is the unscaled game time, not the wall clock.
+ * timeScale, and the unscaled frame time.
  */
 namespace UnityEngine
 {
@@ -9,16 +9,6 @@ namespace UnityEngine
         public static float time
         {
             get { return (float)EngineLoop._time; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)EngineLoop._unscaledTime; }
-        }
-
-        public static float realtimeSinceStartup
-        {
-            get { return (float)EngineLoop._unscaledTime; }
         }
 
         public static float deltaTime { get; internal set; }

@@ -24,11 +24,6 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public int childCount
-        {
-            get { return _children.Count; }
-        }
-
         public Vector3 localPosition
         {
             get { return _localPosition; }
@@ -80,11 +75,6 @@ namespace UnityEngine
             _gameObject.UpdateActiveState();
         }
 
-        public Transform GetChild(int index)
-        {
-            return _children[index];
-        }
-
         /// Finds a direct child by name, or a descendant by a path such as "a/b".
         public Transform Find(string n)
         {
@@ -98,11 +88,6 @@ namespace UnityEngine
                 }
             }
             return current;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return _parent == null ? 0 : _parent._children.IndexOf(this);
         }
 
         public void SetSiblingIndex(int index)

@@ -118,10 +118,6 @@ namespace DG.Tweening
                 }
                 deltaTime = -_delay;
             }
-            if (_start == null)
-            {
-                _start = _getter();
-            }
             _elapsed += deltaTime;
             if (_elapsed >= _duration)
             {
@@ -138,17 +134,18 @@ namespace DG.Tweening
 
         private void Finish()
         {
-            if (_start == null)
-            {
-                _start = _getter();
-            }
             Apply(1f);
             _complete = true;
             _onComplete?.Invoke();
         }
 
+        /// The start value is read at the first step that moves the tween (after its delay).
         private void Apply(float progress)
         {
+            if (_start == null)
+            {
+                _start = _getter();
+            }
             _setter(_start.Select((v, i) => v + (_end[i] - v) * progress).ToArray());
         }
     }

@@ -1,7 +1,7 @@
 /*
  * Stands in for UnityEngine.EventSystems: UIBehaviour (the base of the UI components), EventSystem
- * (the current one is the first active enabled one in the scene; it remembers the selected object)
- * and BaseEventData.
+ * (the current one is the first active enabled one in the scene; nothing takes focus here, so
+ * selecting an object does nothing) and BaseEventData.
  */
 using System.Linq;
 
@@ -26,16 +26,12 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        private GameObject _selected;
-
         public void SetSelectedGameObject(GameObject selected)
         {
-            _selected = selected;
         }
 
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
         {
-            _selected = selected;
         }
     }
 }
