@@ -1,7 +1,7 @@
 /*
- * Stands in for the AppsFlyer analytics wrapper: nothing leaves the machine, so validating a
- * purchase does nothing.
+ * Stands in for the AppsFlyer analytics wrapper: it records every purchase it is asked to validate.
  */
+using System.Collections.Generic;
 using UnityEngine.Purchasing;
 
 namespace Analytics
@@ -21,8 +21,11 @@ namespace Analytics
             public string Sku { get; set; }
         }
 
+        public readonly List<TrackIapEventParams> ValidatedIaps = new List<TrackIapEventParams>();
+
         public void ValidateIap(TrackIapEventParams trackParams)
         {
+            ValidatedIaps.Add(trackParams);
         }
     }
 }
