@@ -1,6 +1,6 @@
 /*
  * The start of the game, on the scene object named "ProjectRoot". Start sets the application
- * details (version 1.0.0, cheats off), opens the save database (creating it from the embedded
+ * details (version 1.0.0, cheats as the EnableCheat field, off by default), opens the save database (creating it from the embedded
  * GameData.sql script when absent), creates the services and registers them in SC, initialises
  * the world pool and hands over to ViewManager: loading screen, the HUD's parent views, then Init
  * with the version of the previous launch. Every frame the back key goes to ViewManager. ResetGame deletes the save and the preferences, empties SC and
@@ -26,6 +26,7 @@ namespace QUARENEX
         public ViewManager ViewManager;
         public WorldPoolManager WorldPoolManager;
         public UpdateManager UpdateManager;
+        public bool EnableCheat;
 
         public static string SavePath
         {
@@ -39,7 +40,7 @@ namespace QUARENEX
                 IosInfo = { ApplicationName = "QUARENEX" },
                 SkinName = "Default",
                 ApplicationVersion = "1.0.0",
-                EnableCheat = false,
+                EnableCheat = EnableCheat,
                 DefaultAdZoneKey = "DefaultZone"
             };
             OpenDatabase();

@@ -8,7 +8,7 @@
  *   type <Type>[#n].<Field> <text>  types into that InputField and calls the handler wired to it
  *   wait <seconds>                  runs that much game time
  *   back                            presses the back key for one frame
- *   screen                          lists each active panel with its visible texts
+ *   screen                          lists each active panel with its visible texts and buttons
  *   quit                            returns null
  */
 using System;
@@ -81,7 +81,7 @@ namespace QUARENEX.Host
                 EngineLoop.Step();
                 if (Scene.Root == null)
                 {
-                    Scene.Build(Scene.DataDir);
+                    Scene.Build(Scene.DataDir, Scene.EnableCheat);
                 }
             }
         }
@@ -206,6 +206,12 @@ namespace QUARENEX.Host
                     {
                         sb.AppendLine("  " + text.name + ": " + text.text.Replace("\n", "\\n"));
                     }
+                }
+                var buttons = panel.GetComponentsInChildren<Button>()
+                    .Where(b => Owner(b.transform) == panel && Visible(b.transform)).Select(b => b.name).ToList();
+                if (buttons.Count > 0)
+                {
+                    sb.AppendLine("  buttons: " + string.Join(", ", buttons));
                 }
             }
             return sb.ToString().TrimEnd();

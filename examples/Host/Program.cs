@@ -1,8 +1,9 @@
 /*
- * Starts the game on the stand-in host: `dotnet run --project examples/Host [-- --data DIR]` builds
- * the scene with its save in DIR (default save/) and then reads one command a line from standard
- * input (see Commands) until "quit" or the end of the input. Leaving saves the game, as the app
- * going to the background does, so the next start catches up only the time it was closed.
+ * Starts the game on the stand-in host: `dotnet run --project examples/Host [-- --data DIR] [--cheat]`
+ * builds the scene with its save in DIR (default save/), as a debug build with cheats on if asked,
+ * and then reads one command a line from standard input (see Commands) until "quit" or the end of
+ * the input. Leaving saves the game, as the app going to the background does, so the next start
+ * catches up only the time it was closed.
  */
 using System;
 using Melsatra;
@@ -22,7 +23,7 @@ namespace QUARENEX.Host
                     dataDir = args[i + 1];
                 }
             }
-            Scene.Build(dataDir);
+            Scene.Build(dataDir, Array.IndexOf(args, "--cheat") >= 0);
 
             string line;
             while ((line = Console.ReadLine()) != null)

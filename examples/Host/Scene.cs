@@ -87,6 +87,11 @@ namespace QUARENEX.Host
         /// Fields whose objects sit inside another field's object in the scene, by "OwnerType.Container".
         private static readonly Dictionary<string, string[]> Nested = new Dictionary<string, string[]>
         {
+            { "HUDView.KitchenMenuContainer", new[] { "KitchenMenuTopContainer", "KitchenMenuBottomContainer" } },
+            { "HUDView.KitchenMenuTopContainer", new[] { "StarterPackButton", "FacebookConnectButton" } },
+            { "HUDView.KitchenMenuBottomContainer", new[] { "MainChefChallengeButton", "DinerLevelText", "ChefChallengeProgressContainer", "MainCookbookButton", "MainKitchenBottomFrame", "MainUpgradeButton", "MainShopButton", "ShopRefreshedBubble", "NpcButton" } },
+            { "HUDView.ChefChallengeProgressContainer", new[] { "ChefChallengeProgressText" } },
+            { "HUDView.UpgradeMenuContainer", new[] { "PlayerSkillButton", "ToolButton", "BoosterButton" } },
             { "OptionPanelView.CheatGrid", new[] { "CurrentLevelText", "CheatIAPText", "CheatForceShinyText", "CheatShowHintText", "CheatSkipVideoText", "ToggleEventIdText", "ResetText" } },
             { "ToolElementView.LockedContainer", new[] { "LockedToolIcon", "LockedToolNameText", "LockedText" } },
             { "ToolElementView.CurrencyContainer", new[] { "CurrencyIcon", "CurrencyText" } },
@@ -147,19 +152,21 @@ namespace QUARENEX.Host
 
         public static GameObject Root { get; private set; }
         public static string DataDir { get; private set; }
+        public static bool EnableCheat { get; private set; }
 
         private static GameObject _prefabs;
 
-        /// Builds the scene with its save in dataDir, activates it and steps one frame, so the game
-        /// has started when this returns. Whatever ran before is ended first: the engine is reset,
+        /// Builds the scene with its save in dataDir and ProjectRoot's EnableCheat as given (a debug
+        /// build's setting), activates it and steps one frame, so the game has started when this returns. Whatever ran before is ended first: the engine is reset,
         /// the database closed and SC emptied.
-        public static GameObject Build(string dataDir)
+        public static GameObject Build(string dataDir, bool enableCheat = false)
         {
             EngineLoop.Reset();
             IDataAccessObjectExtensionMethods.Connection?.Close();
             IDataAccessObjectExtensionMethods.Connection = null;
             SC.Clear();
             DataDir = Path.GetFullPath(dataDir);
+            EnableCheat = enableCheat;
             Directory.CreateDirectory(DataDir);
             Application.persistentDataPath = DataDir;
 
@@ -174,6 +181,7 @@ namespace QUARENEX.Host
             var pool = Child(Root, "SpawnPool (World)").AddComponent<SpawnPool>();
             pool.prefabs[WorldPoolManager.PlayerViewPrefab] = Prefab(WorldPoolManager.PlayerViewPrefab, typeof(PlayerView)).transform;
             var projectRoot = Child(Root, "ProjectRoot").AddComponent<ProjectRoot>();
+            projectRoot.EnableCheat = enableCheat;
 
             foreach (var name in Tutorials)
             {

@@ -44,6 +44,7 @@ namespace QUARENEX.Views
                 if (UserService.CheatBuyIAP)
                 {
                     UserService.EarnRewardGroup(_storeProduct.RewardGroup);
+                    ViewManager.EarnPanelView.Show(true);
                     ViewManager.EarnPanelView.Init(_storeProduct);
                 }
                 else if (!ViewManager.StoreProductPanelView.IsPurchasing)

@@ -76,6 +76,7 @@ namespace QUARENEX.Views
                 if (UserService.CheatBuyIAP)
                 {
                     UserService.EarnRewardGroup(_storeProduct.RewardGroup);
+                    ViewManager.EarnPanelView.Show(true);
                     ViewManager.EarnPanelView.Init(_storeProduct);
                 }
                 else

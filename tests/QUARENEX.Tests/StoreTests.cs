@@ -216,9 +216,7 @@ namespace QUARENEX.Tests
         [Fact]
         public void J04_SkipAllTutorialsCheatAtCreation()
         {
-            TestGame.Start();
-            ProjectApplicationDetails.CurrentDetails.EnableCheat = true;
-            TestGame.Run("tap CreatePlayerPanelView.Init");
+            TestGame.Start(null, true);
             Assert.True(Active<CreatePlayerPanelView>().Single().SkipAllTutorialButton.gameObject.activeInHierarchy);
             TestGame.Run("tap CreatePlayerPanelView.OnSkipAllTutorialButtonClick", "wait 1");
             Assert.Equal("Player", S.UserData.Name);
@@ -230,8 +228,7 @@ namespace QUARENEX.Tests
         [Fact]
         public void J47_CheatGridEarnsTogglesLevelsAndResets()
         {
-            TestGame.StartPlayed();
-            ProjectApplicationDetails.CurrentDetails.EnableCheat = true;
+            TestGame.StartPlayed(true);
             TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1");
             Assert.Contains("Now: Lv 1", TestGame.Screen());
             int coin = S.UserData.UserCoin;
@@ -245,6 +242,12 @@ namespace QUARENEX.Tests
             TestGame.Run("tap OptionPanelView.OnNextDinerLevelButtonClick", "wait 1");
             Assert.Equal(2, S.UserData.DinerLevel);
             Assert.Contains("[DinerLevelUpPanelView]", TestGame.Screen());
+            int gem = S.UserData.UserGem;
+            TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnStoreProductButtonClick", "wait 1",
+                "tap StoreProductElementView#1.OnBuyButtonClick");
+            Assert.True(S.UserData.UserGem > gem);
+            Assert.Contains("[EarnPanelView]", TestGame.Screen());
+            TestGame.Run("tap EarnPanelView.OnConfirmButtonClick", "back", "wait 1");
             TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnResetButtonClick",
                 "tap OptionPanelView.OnResetButtonClick", "wait 1");
             Assert.Equal(1, S.UserData.DinerLevel);

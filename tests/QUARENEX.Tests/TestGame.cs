@@ -17,18 +17,19 @@ namespace QUARENEX.Tests
 {
     public static class TestGame
     {
-        /// Starts the game on a new save (or on the given folder, to start a save again).
-        public static string Start(string dataDir = null)
+        /// Starts the game on a new save (or on the given folder, to start a save again), with
+        /// cheats on if asked.
+        public static string Start(string dataDir = null, bool enableCheat = false)
         {
             dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "quarenex-test-" + Guid.NewGuid().ToString("N"));
-            Scene.Build(dataDir);
+            Scene.Build(dataDir, enableCheat);
             return dataDir;
         }
 
         /// Starts a new save with a named player whose creation and first tutorials are done.
-        public static string StartPlayed()
+        public static string StartPlayed(bool enableCheat = false)
         {
-            string dataDir = Start();
+            string dataDir = Start(null, enableCheat);
             Run("tap CreatePlayerPanelView.OnFemaleButtonClick", "tap CreatePlayerPanelView.OnNextButtonClick",
                 "type CreatePlayerPanelView.PlayerNameText Ann", "tap CreatePlayerPanelView.OnConfirmNameButtonClick",
                 "tap CreatePlayerPanelView.OnConfirmPlayerButtonClick", "wait 3");
