@@ -1,7 +1,7 @@
 /*
  * The game's sound service, registered in SC. This build has no audio output, so nothing is
  * played: it keeps only the two volumes, which start from the ones the settings panel kept in
- * PlayerPrefs; the music, effect, button, pause and resume calls do nothing.
+ * PlayerPrefs, both 1 on a first run; the music, effect, button, pause and resume calls do nothing.
  */
 using UnityEngine;
 
@@ -11,6 +11,11 @@ namespace QUARENEX.Managers
     {
         public SoundManager()
         {
+            if (!PlayerPrefs.HasKey("music_volume"))
+            {
+                PlayerPrefs.SetFloat("music_volume", 1);
+                PlayerPrefs.SetFloat("sound_volume", 1);
+            }
             MusicVolume = PlayerPrefs.GetFloat("music_volume");
             SoundVolume = PlayerPrefs.GetFloat("sound_volume");
         }

@@ -913,6 +913,7 @@ namespace QUARENEX.Managers
 
         public void OpenFacebookLink()
         {
+            Application.OpenURL("https://go.onelink.me/FB_LINK_ID?pid=quarenex");
         }
 
         public void OpenTTBLink()

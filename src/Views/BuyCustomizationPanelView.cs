@@ -2,7 +2,7 @@
  * Purchase panel for one customization, either a player outfit part or a decoration. Init picks
  * the matching background and shows the skill icon when the item has a bonus. For coin, gem or
  * cash unlocks, it shows either a diner-level lock or the price with a buy button coloured by
- * whether the player can pay. Buying unlocks the item and assigns it at once, and closing through
+ * whether the player can pay; any other unlock type shows only the diner-level lock. Buying unlocks the item and assigns it at once, and closing through
  * the button resets the preview in the player customization panel when that panel is open.
  */
 using QUARENEX.Business;
@@ -50,8 +50,7 @@ namespace QUARENEX.Views
             SkillIcon.gameObject.SetActive(!string.IsNullOrEmpty(UserCustomization.Customization.BonusType));
             CustomizationNameText.text = UserService.GetOtherText("CustomizationName", UserCustomization.CustomizationId);
             CustomizationDescriptionText.text = ViewManager.GetCustomizationDescription(UserCustomization);
-            // Unlock types other than Coin, Gem and Cash skip this block, leaving the buy button,
-            // lock and price as an earlier Init left them.
+            // Unlock types other than Coin, Gem and Cash have no price: they show the level lock.
             switch (UserCustomization.Customization.UnlockType)
             {
                 case "Coin":
@@ -89,6 +88,11 @@ namespace QUARENEX.Views
                         BuyButton.enabled = true;
                         BuyButtonBackground.sprite = ViewManager.UIAtlas.GetSprite("button_purple_2");
                     }
+                    break;
+                default:
+                    BuyButton.gameObject.SetActive(false);
+                    LockedContainer.SetActive(true);
+                    LockedText.text = string.Format(UserService.GetUIText("ReachLevelText"), UserCustomization.Customization.UnlockDinerLevel);
                     break;
             }
             ViewManager.UpdateBuyCurrencyText(BuyCurrencyAmountText, UserCustomization.Customization.UnlockType);

@@ -68,8 +68,8 @@ namespace QUARENEX.Views
         private float _soundVolume;
 
         /// <summary>
-        /// PlayerPrefs.GetFloat returns 0 for a missing key, so on a first run both music and sound
-        /// start off. The update calls apply the loaded values. The cloud save button, the restore
+        /// SoundManager stores both volumes as 1 on a first run, so music and sound start on.
+        /// The update calls apply the loaded values. The cloud save button, the restore
         /// button and the language chooser start hidden, and the content is scrolled back to the
         /// top.
         /// </summary>

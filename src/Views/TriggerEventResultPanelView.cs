@@ -197,7 +197,7 @@ namespace QUARENEX.Views
         /// <summary>
         /// The option is applied with the id stored by Init before the scene-switch overlay starts.
         /// The overlay callback then closes this panel and the trigger event panel beneath it and
-        /// resumes the map music, with MapType.Restaurant passed as the target map.
+        /// resumes the map music, with MapType.Kitchen passed as the target map.
         /// </summary>
         public void OnCollectButtonClick()
         {
@@ -208,7 +208,7 @@ namespace QUARENEX.Views
                 Close();
                 ViewManager.TriggerEventPanelView.Close();
                 ViewManager.ResumeMapMusic();
-            }, MapType.Restaurant, false);
+            }, MapType.Kitchen, false);
         }
     }
 }

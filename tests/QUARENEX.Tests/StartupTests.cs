@@ -162,17 +162,19 @@ namespace QUARENEX.Tests
         public void J48_MusicAndSoundToggleAndAreKept()
         {
             string dataDir = TestGame.StartPlayed();
-            TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnSettingButtonClick", "tap SettingPanelView.OnMusicButtonClick");
-            string screen = TestGame.Screen();
-            Assert.Contains("MusicText: Music: On", screen);
-            Assert.Contains("SoundText: Sound: Off", screen);
-            Assert.Equal(1f, SC.Resolve<SoundManager>().MusicVolume);
+            TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnSettingButtonClick");
+            Assert.Contains("SoundText: Sound: On", TestGame.Screen());
+            Assert.Equal(1f, SC.Resolve<SoundManager>().SoundVolume);
+            TestGame.Run("tap SettingPanelView.OnMusicButtonClick");
+            Assert.Contains("MusicText: Music: Off", TestGame.Screen());
+            Assert.Equal(0f, SC.Resolve<SoundManager>().MusicVolume);
+            Assert.Contains("OpenURL: https://go.onelink.me/FB_LINK_ID", Printed("tap SettingPanelView.OnFollowUsButtonClick"));
 
             TestGame.Start(dataDir);
-            Assert.Equal(1f, PlayerPrefs.GetFloat("music_volume"));
-            Assert.Equal(1f, SC.Resolve<SoundManager>().MusicVolume);
+            Assert.Equal(0f, PlayerPrefs.GetFloat("music_volume"));
+            Assert.Equal(0f, SC.Resolve<SoundManager>().MusicVolume);
             TestGame.Run("wait 3", "tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnSettingButtonClick", "tap SettingPanelView.OnMusicButtonClick");
-            Assert.Contains("MusicText: Music: Off", TestGame.Screen());
+            Assert.Contains("MusicText: Music: On", TestGame.Screen());
         }
 
         [Fact]
@@ -182,7 +184,7 @@ namespace QUARENEX.Tests
             TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnSettingButtonClick",
                 "tap SettingPanelView.OnLanguageButtonClick", "tap SettingPanelView.OnFRButtonClick");
             string screen = TestGame.Screen();
-            Assert.Contains("MusicText: [FR] Music: [FR] Off", screen);
+            Assert.Contains("MusicText: [FR] Music: [FR] On", screen);
             Assert.Contains("LockedText: [FR] Reach level", screen);
 
             TestGame.Start(dataDir);

@@ -177,6 +177,10 @@ namespace QUARENEX.Tests
             TestGame.Run("tap BuyCustomizationPanelView.OnBuyButtonClick");
             Assert.Equal(600, TestGame.Service.UserData.UserCoin);
             Assert.Equal(402, spot.CustomizationId);
+            Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 1701, "OnDecorationButtonClick");
+            Assert.Contains("LockedText: Reach level 5", TestGame.Screen());
+            Assert.False(Views.BuyCustomizationPanelView.BuyButton.gameObject.activeSelf);
+            TestGame.Run("tap BuyCustomizationPanelView.OnCloseButtonClick", "wait 1");
             Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 401, "OnDecorationButtonClick");
             Assert.Equal(401, spot.CustomizationId);
             Assert.Equal(401, TestGame.Service.GetUserCustomizationSpot("KitchenBackground").Customization.CustomizationId);

@@ -82,6 +82,7 @@ namespace QUARENEX.Tests
             TestGame.Run("tap TriggerEventResultPanelView.OnCollectButtonClick", "wait 3");
             Assert.False(Open(Views.TriggerEventPanelView));
             Assert.False(Open(Views.TriggerEventResultPanelView));
+            Assert.True(Views.IsKitchenMap());
             if (npcId == 1)
             {
                 Assert.Equal(coins + 200, TestGame.Service.UserData.UserCoin);
