@@ -811,8 +811,13 @@ namespace QUARENEX.Services
         }
 
         /// Completes the first open challenge slot of the next diner level that the dish meets, or returns null.
+        /// Cooks count toward no challenge until the tutorial reaches the challenge (PreChallengeDialog).
         private UserChefChallengeRecipe MatchChefChallenge(GachaRecipeData data, bool withMagicPowder)
         {
+            if (!IsTutorialStarted("PreChallengeDialog") && !IsTutorialFinished("PreChallengeDialog"))
+            {
+                return null;
+            }
             var recipe = data.UserRecipe.Recipe;
             foreach (var userChallenge in UserChefChallengeRecipeList.Where(x => x.ChefChallengeRecipe != null && !x.Completed))
             {

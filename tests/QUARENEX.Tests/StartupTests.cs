@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Melsatra;
+using QUARENEX.Host;
 using QUARENEX.Managers;
 using QUARENEX.Models;
 using QUARENEX.Views;
@@ -144,6 +145,70 @@ namespace QUARENEX.Tests
             Assert.True(service.IsTutorialFinished("IntroDialog2"));
             Assert.True(service.IsTutorialStarted("BubbleCookArrow"));
             Assert.DoesNotContain("NpcBubbleText", TestGame.Screen());
+        }
+
+        /// Waits for the dialog's text to be typed, then taps on.
+        private static void Continue()
+        {
+            TestGame.Run("wait 6", "tap TutorialView.OnContinueButtonClick", "wait 2");
+        }
+
+        private static bool DialogShown()
+        {
+            return Scene.AllObjects().Any(go => go.activeInHierarchy && go.GetComponent<TutorialView>() != null
+                && go.GetComponent<TutorialView>().NpcBubbleText.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void J54_TheDefaultToolFirstCookLeadsToTheShopAndTheChainEndsFinished()
+        {
+            TestGame.Start();
+            CreatePlayer("Female", "Ann");
+            var service = TestGame.Service;
+            TestGame.Run("wait 1");
+            Continue();
+            Continue();
+            TestGame.Run("tap WhatsNewPanelView.OnCloseButtonClick", "wait 1");
+            var popovers = Scene.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<CookSpotPopoverView>()).Where(x => x != null).ToList();
+            string spot = "tap CookSpotPopoverView#" + (popovers.FindIndex(x => x.UserCookSpot.CookSpot.UnlockDinerLevel <= 1) + 1) + ".OnPopoverClick false";
+            TestGame.Run(spot, "wait 1");
+            Assert.Contains("ToolNameText: Small Pan", TestGame.Screen());
+            TestGame.Run("tap GachaRecipePanelView.OnIngredientButtonClick 1", "tap GachaRecipePanelView.OnIngredientButtonClick 2",
+                "tap GachaRecipePanelView.OnStartButtonClick", "wait 1", spot, "wait 3", spot, "wait 15",
+                "tap GachaRecipeResultPanelView.OnServeButtonClick", "wait 15", "tap GachaRecipeResultPanelView.OnServeButtonClick", "wait 3");
+            Assert.Contains("NpcBubbleText: We are running low on ingredients", TestGame.Run("wait 6", "screen"));
+            Assert.DoesNotContain(service.UserChefChallengeRecipeList, x => x.Completed);
+
+            Continue();
+            TestGame.Run("tap HUDView.OnShopButtonClick", "wait 3");
+            Continue();
+            TestGame.Run("tap ShopPanelView.OnNormalGachaButtonClick", "wait 3");
+            Continue();
+            TestGame.Run("tap ShopGachaPanelView.OnIngredient1ButtonClick", "wait 1", "tap ShopGachaPanelView.OnClosePatternContainerClick", "wait 1");
+            for (int round = 0; round < 2; round++)
+            {
+                for (int i = 0; i < 40 && !DialogShown(); i++)
+                {
+                    var tiles = Scene.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<ShopGachaTileView>()).Where(x => x != null).ToList();
+                    TestGame.Run("tap ShopGachaTileView#" + (tiles.FindIndex(x => !x.Shown) + 1) + ".OnItemButtonClick", "wait 0.5");
+                }
+                Continue();
+            }
+            Assert.True(service.IsTutorialFinished("FinishShopDialog"));
+            TestGame.Run("wait 3");
+            Continue();
+            TestGame.Run("tap HUDView.OnChefChallengeButtonClick", "wait 3", "tap ChefChallengeBubbleView.OnContinueButtonClick", "wait 2");
+            Continue();
+            TestGame.Run("tap ChefChallengePanelView.OnCloseButtonClick", "wait 2", "tap HUDView.OnUpgradeButtonClick", "wait 2",
+                "tap ToolButtonElementView#1.OnToolButtonClick", "wait 2", "tap ToolElementView#2.OnToolButtonClick", "wait 2",
+                "tap BuyToolPanelView.OnBuyButtonClick", "wait 3");
+            Continue();
+            TestGame.Run("tap HUDView.OnUpgradeButtonClick", "wait 2", "tap HUDView.OnBoosterButtonClick", "wait 2",
+                "tap BoosterElementView#3.OnBuyButtonClick", "wait 2", "tap BuyBoosterPanelView.OnBuyButtonClick", "wait 2",
+                "tap EarnPanelView.OnConfirmButtonClick", "wait 1", "tap HUDView.OnCloseUpgradeMenuButtonClick", "wait 1", spot, "wait 1");
+            Continue();
+            Assert.All(service.UserTutorialDict.Values, x => Assert.Equal("Finished", x.ActionType));
+            Assert.Contains("buttons: StarterPackButton, MainChefChallengeButton, MainCookbookButton, MainUpgradeButton, MainShopButton", TestGame.Screen());
         }
 
         [Fact]
