@@ -92,6 +92,8 @@ namespace QUARENEX.Host
             { "HUDView.KitchenMenuBottomContainer", new[] { "MainChefChallengeButton", "DinerLevelText", "ChefChallengeProgressContainer", "MainCookbookButton", "MainKitchenBottomFrame", "MainUpgradeButton", "MainShopButton", "ShopRefreshedBubble", "NpcButton" } },
             { "HUDView.ChefChallengeProgressContainer", new[] { "ChefChallengeProgressText" } },
             { "HUDView.UpgradeMenuContainer", new[] { "PlayerSkillButton", "ToolButton", "BoosterButton" } },
+            { "ShopGachaPanelView.PatternContainer", new[] { "IngredientPatternContainer", "IngredientNameText", "RequireDiscoverText" } },
+            { "ShopGachaPanelView.RetryContainer", new[] { "RetryContent", "VideoRetryButton", "VideoRetryRemainTimeText", "RetryAttemptCountText", "GemRetryButtonText" } },
             { "OptionPanelView.CheatGrid", new[] { "CurrentLevelText", "CheatIAPText", "CheatForceShinyText", "CheatShowHintText", "CheatSkipVideoText", "ToggleEventIdText", "ResetText" } },
             { "ToolElementView.LockedContainer", new[] { "LockedToolIcon", "LockedToolNameText", "LockedText" } },
             { "ToolElementView.CurrencyContainer", new[] { "CurrencyIcon", "CurrencyText" } },
