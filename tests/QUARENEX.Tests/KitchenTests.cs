@@ -3,12 +3,10 @@
  * the cookbook, tapped as a player would, then the rules behind them (dish rolls, ratings and FV,
  * the rush price, shiny serve coins).
  */
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Melsatra;
 using QUARENEX.Business;
-using QUARENEX.Host;
 using QUARENEX.Managers;
 using QUARENEX.Views;
 using UnityEngine;
@@ -22,22 +20,9 @@ namespace QUARENEX.Tests
 
         private static UserCookSpot Spot(int spot) => TestGame.Service.UserCookSpotList.First(x => x.Spot == spot);
 
-        private static List<T> Active<T>() where T : Component
-        {
-            return Scene.AllObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToList();
-        }
-
-        /// Taps the method on the active view of type T that matches, by its index as the host counts.
-        private static string Tap<T>(Func<T, bool> which, string call) where T : Component
-        {
-            int index = Active<T>().FindIndex(x => which(x)) + 1;
-            Assert.True(index > 0, "no active " + typeof(T).Name + " matches");
-            return TestGame.Run("tap " + typeof(T).Name + "#" + index + "." + call);
-        }
-
         private static void TapSpot(int spot)
         {
-            Tap<CookSpotPopoverView>(x => x.UserCookSpot.Spot == spot, "OnPopoverClick false");
+            TestGame.Tap<CookSpotPopoverView>(x => x.UserCookSpot.Spot == spot, "OnPopoverClick false");
         }
 
         /// Opens the cook panel of the spot, puts Chicken and Wagyu in the slots and starts the pan.
@@ -96,7 +81,7 @@ namespace QUARENEX.Tests
             TestGame.Service.UnlockUserTool(TestGame.Service.UserToolDict[102], true);
             TapSpot(2);
             TestGame.Run("tap GachaRecipePanelView.OnToolButtonClick");
-            Tap<SelectToolElementView>(x => x.UserTool.ToolId == 102, "OnSelectButtonClick");
+            TestGame.Tap<SelectToolElementView>(x => x.UserTool.ToolId == 102, "OnSelectButtonClick");
             Assert.False(Views.SelectToolPanelView.gameObject.activeSelf);
             Assert.Equal(102, TestGame.Service.GetUserToolSpot("Pan").ToolId);
             Assert.Contains("ToolNameText: " + TestGame.Service.GetOtherText("ToolName", 102), TestGame.Screen());
@@ -104,10 +89,10 @@ namespace QUARENEX.Tests
                 "tap GachaRecipePanelView.OnStartButtonClick");
             TapSpot(1);
             TestGame.Run("tap GachaRecipePanelView.OnToolButtonClick");
-            var row = Active<SelectToolElementView>().First(x => x.UserTool.ToolId == 102);
+            var row = TestGame.Active<SelectToolElementView>().First(x => x.UserTool.ToolId == 102);
             Assert.True(row.NotAvailableContainer.activeSelf);
             Assert.False(row.SelectButton.gameObject.activeSelf);
-            Assert.Equal(2, Active<SelectToolElementView>().Count);
+            Assert.Equal(2, TestGame.Active<SelectToolElementView>().Count);
         }
 
         [Fact]
@@ -174,12 +159,12 @@ namespace QUARENEX.Tests
             string screen = TestGame.Screen();
             Assert.Contains("ToolTypeText: Oven", screen);
             Assert.Contains("UnlockDinerLevelText: Level 3", screen);
-            Tap<RecipeIndexElementView>(x => x.ToolTypeText.text == "Pan", "OnSelectButtonClick");
+            TestGame.Tap<RecipeIndexElementView>(x => x.ToolTypeText.text == "Pan", "OnSelectButtonClick");
             Assert.Contains("PageText: Page 1/2", TestGame.Screen());
-            Assert.Equal(12, Active<RecipeElementView>().Count);
+            Assert.Equal(12, TestGame.Active<RecipeElementView>().Count);
             TestGame.Run("tap RecipePanelView.OnNextButtonClick", "wait 1");
             Assert.Contains("PageText: Page 2/2", TestGame.Screen());
-            Assert.Single(Active<RecipeElementView>());
+            Assert.Single(TestGame.Active<RecipeElementView>());
             TestGame.Run("tap RecipePanelView.OnProgressButtonClick", "wait 1");
             screen = TestGame.Screen();
             Assert.Contains("RecipeProgressText: 1/13", screen);
@@ -203,9 +188,9 @@ namespace QUARENEX.Tests
             TestGame.Service.CollectUserCookSpot(CookAndCollectSpot());
             Assert.True(TestGame.Service.GetUserRecipe(2).IsNew);
             TestGame.Run("tap HUDView.OnRecipeButtonClick", "wait 1");
-            Tap<RecipeIndexElementView>(x => x.ToolTypeText.text == "Pan", "OnSelectButtonClick");
-            Assert.False(Active<RecipeElementView>().First(x => x.UserRecipe.RecipeId == 1).RecipeButton.gameObject.activeSelf);
-            Tap<RecipeElementView>(x => x.UserRecipe.RecipeId == 2, "OnRecipeButtonClick");
+            TestGame.Tap<RecipeIndexElementView>(x => x.ToolTypeText.text == "Pan", "OnSelectButtonClick");
+            Assert.False(TestGame.Active<RecipeElementView>().First(x => x.UserRecipe.RecipeId == 1).RecipeButton.gameObject.activeSelf);
+            TestGame.Tap<RecipeElementView>(x => x.UserRecipe.RecipeId == 2, "OnRecipeButtonClick");
             Assert.False(TestGame.Service.GetUserRecipe(2).IsNew);
             string screen = TestGame.Screen();
             Assert.Contains("RecipeNameText: Mixed Grill", screen);

@@ -7,7 +7,6 @@ using System.Linq;
 using Melsatra;
 using Melsatra.AdsService;
 using QUARENEX.Business;
-using QUARENEX.Host;
 using QUARENEX.Managers;
 using QUARENEX.Views;
 using Xunit;
@@ -34,7 +33,7 @@ namespace QUARENEX.Tests
         /// Taps, as the host numbers them, the unrevealed tiles that hold the ingredient (0: empty, -1: bonus), up to count.
         private static void RevealTiles(int ingredientId, int count = 25)
         {
-            var tiles = Scene.AllObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<ShopGachaTileView>()).ToList();
+            var tiles = TestGame.Active<ShopGachaTileView>();
             var picks = tiles.Select((t, i) => (t, i)).Where(x => !x.t.Shown
                 && (x.t.BonusItem != null ? -1 : x.t.Ingredient == null ? 0 : x.t.Ingredient.IngredientId) == ingredientId).Take(count).ToList();
             foreach (var pick in picks)

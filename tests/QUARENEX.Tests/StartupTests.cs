@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Melsatra;
-using QUARENEX.Host;
 using QUARENEX.Managers;
 using QUARENEX.Models;
 using QUARENEX.Views;
@@ -155,8 +154,7 @@ namespace QUARENEX.Tests
 
         private static bool DialogShown()
         {
-            return Scene.AllObjects().Any(go => go.activeInHierarchy && go.GetComponent<TutorialView>() != null
-                && go.GetComponent<TutorialView>().NpcBubbleText.gameObject.activeInHierarchy);
+            return TestGame.Active<TutorialView>().Any(x => x.NpcBubbleText.gameObject.activeInHierarchy);
         }
 
         [Fact]
@@ -169,8 +167,7 @@ namespace QUARENEX.Tests
             Continue();
             Continue();
             TestGame.Run("tap WhatsNewPanelView.OnCloseButtonClick", "wait 1");
-            var popovers = Scene.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<CookSpotPopoverView>()).Where(x => x != null).ToList();
-            string spot = "tap CookSpotPopoverView#" + (popovers.FindIndex(x => x.UserCookSpot.CookSpot.UnlockDinerLevel <= 1) + 1) + ".OnPopoverClick false";
+            string spot = "tap CookSpotPopoverView#" + (TestGame.Active<CookSpotPopoverView>().FindIndex(x => x.UserCookSpot.CookSpot.UnlockDinerLevel <= 1) + 1) + ".OnPopoverClick false";
             TestGame.Run(spot, "wait 1");
             Assert.Contains("ToolNameText: Small Pan", TestGame.Screen());
             TestGame.Run("tap GachaRecipePanelView.OnIngredientButtonClick 1", "tap GachaRecipePanelView.OnIngredientButtonClick 2",
@@ -189,8 +186,8 @@ namespace QUARENEX.Tests
             {
                 for (int i = 0; i < 40 && !DialogShown(); i++)
                 {
-                    var tiles = Scene.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<ShopGachaTileView>()).Where(x => x != null).ToList();
-                    TestGame.Run("tap ShopGachaTileView#" + (tiles.FindIndex(x => !x.Shown) + 1) + ".OnItemButtonClick", "wait 0.5");
+                    TestGame.Tap<ShopGachaTileView>(x => !x.Shown, "OnItemButtonClick");
+                    TestGame.Run("wait 0.5");
                 }
                 Continue();
             }

@@ -4,7 +4,6 @@
  * host's scene; then the rules of the shortfall offers, the starter pack chain and refunds.
  */
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Melsatra;
@@ -25,11 +24,6 @@ namespace QUARENEX.Tests
         {
             TestGame.Run("tap HUDView.OnStoreProductButtonClick", "wait 1");
             Assert.Contains("[StoreProductPanelView]", TestGame.Screen());
-        }
-
-        private static List<T> Active<T>() where T : Component
-        {
-            return QUARENEX.Host.Scene.AllObjects().Where(x => x.activeInHierarchy).Select(x => x.GetComponent<T>()).Where(x => x != null).ToList();
         }
 
         /// Runs game time in one-minute frames, so hours pass quickly.
@@ -127,7 +121,7 @@ namespace QUARENEX.Tests
             OpenStore();
             TestGame.Run("tap StoreProductElementView#6.OnBuyButtonClick");
             Assert.Contains("Not enough gems!", TestGame.Screen());
-            var offers = Active<NotEnoughGemElementView>();
+            var offers = TestGame.Active<NotEnoughGemElementView>();
             Assert.Equal(new[] { "100", "550", "1.2K" }, offers.Select(x => x.GemAmountText.text).ToArray());
             TestGame.Run("tap NotEnoughGemElementView#1.OnBuyButtonClick");
             Assert.Contains("The purchase could not be completed.", TestGame.Screen());
@@ -139,11 +133,11 @@ namespace QUARENEX.Tests
             TestGame.StartPlayed();
             ((AdsService)SC.Resolve<IAdsService>()).HasAd = false;
             TestGame.Run("tap HUDView.OnShopButtonClick", "wait 1");
-            int n = Active<ShopBuyElementView>().FindIndex(x => x.UserShopSlot.ShopBuyConfig?.UnlockType == "Video") + 1;
+            int n = TestGame.Active<ShopBuyElementView>().FindIndex(x => x.UserShopSlot.ShopBuyConfig?.UnlockType == "Video") + 1;
             Assert.True(n > 0);
             TestGame.Run("tap ShopBuyElementView#" + n + ".OnBuyButtonClick", "tap ShopSlotPanelView.OnVideoButtonClick");
             Assert.Contains("[NoAdsPanelView]", TestGame.Screen());
-            Assert.False(Active<ShopBuyElementView>()[n - 1].UserShopSlot.Purchased);
+            Assert.False(TestGame.Active<ShopBuyElementView>()[n - 1].UserShopSlot.Purchased);
             TestGame.Run("tap NoAdsPanelView.OnConfirmButtonClick");
             Assert.DoesNotContain("[NoAdsPanelView]", TestGame.Screen());
         }
@@ -217,7 +211,7 @@ namespace QUARENEX.Tests
         public void J04_SkipAllTutorialsCheatAtCreation()
         {
             TestGame.Start(null, true);
-            Assert.True(Active<CreatePlayerPanelView>().Single().SkipAllTutorialButton.gameObject.activeInHierarchy);
+            Assert.True(TestGame.Active<CreatePlayerPanelView>().Single().SkipAllTutorialButton.gameObject.activeInHierarchy);
             TestGame.Run("tap CreatePlayerPanelView.OnSkipAllTutorialButtonClick", "wait 1");
             Assert.Equal("Player", S.UserData.Name);
             Assert.All(UserTutorialDao.GetAll(), x => Assert.Equal("Finished", x.ActionType));

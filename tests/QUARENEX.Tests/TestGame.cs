@@ -4,11 +4,13 @@
  * so they run one at a time.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Melsatra;
 using QUARENEX.Host;
 using QUARENEX.Services;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -59,5 +61,19 @@ namespace QUARENEX.Tests
         }
 
         public static UserService Service => SC.Resolve<UserService>();
+
+        /// The active components of type T, in the order the host numbers them.
+        public static List<T> Active<T>() where T : Component
+        {
+            return Scene.AllObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToList();
+        }
+
+        /// Taps the method on the active view of type T that matches, by its index as the host counts.
+        public static string Tap<T>(Func<T, bool> which, string call) where T : Component
+        {
+            int index = Active<T>().FindIndex(x => which(x)) + 1;
+            Assert.True(index > 0, "no active " + typeof(T).Name + " matches");
+            return Run("tap " + typeof(T).Name + "#" + index + "." + call);
+        }
     }
 }

@@ -3,11 +3,8 @@
  * and the profile, tapped as a player would, then the rules behind them (prices and levels, skill
  * levels, new-item notices, achievement levels).
  */
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using Melsatra;
-using QUARENEX.Host;
 using QUARENEX.Managers;
 using QUARENEX.Views;
 using UnityEngine;
@@ -19,26 +16,13 @@ namespace QUARENEX.Tests
     {
         private static ViewManager Views => SC.Resolve<ViewManager>();
 
-        private static List<T> Active<T>() where T : Component
-        {
-            return Scene.AllObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToList();
-        }
-
-        /// Taps the method on the active view of type T that matches, by its index as the host counts.
-        private static void Tap<T>(Func<T, bool> which, string method) where T : Component
-        {
-            int index = Active<T>().FindIndex(x => which(x)) + 1;
-            Assert.True(index > 0, "no active " + typeof(T).Name + " matches");
-            TestGame.Run("tap " + typeof(T).Name + "#" + index + "." + method);
-        }
-
         /// A played game with the panels of the first start (what's new, offers) closed.
         private static void Start()
         {
             TestGame.StartPlayed();
             for (int i = 0; i < 5 && Views.HasDisplayPanel(); i++)
             {
-                TestGame.Run("tap " + Active<BasePanelView>().Last().GetType().Name + ".OnCloseButtonClick", "wait 1");
+                TestGame.Run("tap " + TestGame.Active<BasePanelView>().Last().GetType().Name + ".OnCloseButtonClick", "wait 1");
             }
             Assert.False(Views.HasDisplayPanel());
         }
@@ -50,7 +34,7 @@ namespace QUARENEX.Tests
 
         private static void TapTool(int toolId)
         {
-            Tap<ToolElementView>(x => x.UserTool.ToolId == toolId, "OnToolButtonClick");
+            TestGame.Tap<ToolElementView>(x => x.UserTool.ToolId == toolId, "OnToolButtonClick");
         }
 
         [Fact]
@@ -60,15 +44,15 @@ namespace QUARENEX.Tests
             TestGame.Run("tap HUDView.OnOptionButtonClick", "wait 1", "tap OptionPanelView.OnForceNextDinerLevelButtonClick", "tap OptionPanelView.OnCloseButtonClick");
             Assert.True(Views.HUDView.NewToolNotice.activeSelf);
             OpenTools();
-            Tap<ToolButtonElementView>(x => x.UserToolSpot.ToolType == "Pot", "OnToolButtonClick");
+            TestGame.Tap<ToolButtonElementView>(x => x.UserToolSpot.ToolType == "Pot", "OnToolButtonClick");
             Assert.Contains("Copper Pot", TestGame.Screen());
             Assert.DoesNotContain("Star Pan", TestGame.Screen());
-            Tap<ToolButtonElementView>(x => x.UserToolSpot.ToolType == "Pan", "OnToolButtonClick");
+            TestGame.Tap<ToolButtonElementView>(x => x.UserToolSpot.ToolType == "Pan", "OnToolButtonClick");
             Assert.Contains("Star Pan", TestGame.Screen());
             TapTool(105);
             Assert.False(TestGame.Service.UserToolDict[105].IsNew);
             Assert.False(Views.HUDView.NewToolNotice.activeSelf);
-            Assert.False(Active<ToolButtonElementView>().Single(x => x.UserToolSpot.ToolType == "Pan").NewIcon.gameObject.activeSelf);
+            Assert.False(TestGame.Active<ToolButtonElementView>().Single(x => x.UserToolSpot.ToolType == "Pan").NewIcon.gameObject.activeSelf);
         }
 
         [Fact]
@@ -111,7 +95,7 @@ namespace QUARENEX.Tests
             TestGame.Run("tap HUDView.OnPlayerSkillButtonClick");
             for (int i = 0; i < 2; i++)
             {
-                Tap<PlayerSkillElementView>(x => x.UserPlayerSkill.PlayerSkillId == 1, "OnSelectButtonClick");
+                TestGame.Tap<PlayerSkillElementView>(x => x.UserPlayerSkill.PlayerSkillId == 1, "OnSelectButtonClick");
                 TestGame.Run("wait 1");
                 Assert.Contains("Lv. " + (i + 1), TestGame.Screen());
                 TestGame.Run("tap PlayerSkillPanelView.OnUpgradeButtonClick");
@@ -120,7 +104,7 @@ namespace QUARENEX.Tests
             Assert.Equal(2, skill.Level);
             Assert.Null(skill.NextPlayerSkillLevel);
             Assert.Equal(600, TestGame.Service.UserData.UserCoin);
-            Tap<PlayerSkillElementView>(x => x.UserPlayerSkill.PlayerSkillId == 1, "OnSelectButtonClick");
+            TestGame.Tap<PlayerSkillElementView>(x => x.UserPlayerSkill.PlayerSkillId == 1, "OnSelectButtonClick");
             TestGame.Run("wait 1");
             Assert.False(Views.PlayerSkillPanelView.UpgradeContainer.activeSelf);
             Assert.Contains("Cooking takes 10% less time.", TestGame.Screen());
@@ -132,7 +116,7 @@ namespace QUARENEX.Tests
             Start();
             var service = TestGame.Service;
             TestGame.Run("tap HUDView.OnPlayerSkillButtonClick");
-            Tap<PlayerSkillElementView>(x => x.UserPlayerSkill.PlayerSkillId == 2, "OnSelectButtonClick");
+            TestGame.Tap<PlayerSkillElementView>(x => x.UserPlayerSkill.PlayerSkillId == 2, "OnSelectButtonClick");
             TestGame.Run("wait 1", "tap PlayerSkillPanelView.OnUpgradeButtonClick");
             Assert.Contains("[NotEnoughGemPanelView]", TestGame.Screen());
             Assert.Equal(0, service.UserPlayerSkillDict[2].Level);
@@ -153,17 +137,17 @@ namespace QUARENEX.Tests
         {
             Start();
             TestGame.Run("tap HUDView.OnBoosterButtonClick");
-            Tap<BoosterElementView>(x => x.StoreProductNameText.text == "Double Ingredients", "OnBuyButtonClick");
+            TestGame.Tap<BoosterElementView>(x => x.StoreProductNameText.text == "Double Ingredients", "OnBuyButtonClick");
             TestGame.Run("tap BuyBoosterPanelView.OnBuyButtonClick", "wait 1");
             Assert.Equal(30, TestGame.Service.UserData.UserGem);
             Assert.Contains("[EarnPanelView]", TestGame.Screen());
-            var buff = Active<HUDBuffElementView>().Single();
+            var buff = TestGame.Active<HUDBuffElementView>().Single();
             Assert.Equal(2, buff.UserBuff.BuffId);
             TestGame.Run("wait 60");
             Assert.InRange(buff.UserBuff.RemainTime, 3530, 3545);
             Assert.Contains("Double gacha ingredients for 58 min.", TestGame.Screen());
             TestGame.Run("wait 3600");
-            Assert.Empty(Active<HUDBuffElementView>());
+            Assert.Empty(TestGame.Active<HUDBuffElementView>());
         }
 
         [Fact]
@@ -173,15 +157,15 @@ namespace QUARENEX.Tests
             TestGame.Run("tap HUDView.OnEditButtonClick", "wait 1", "tap MapView.OnDecorationSpotClick KitchenBackground");
             Assert.Contains("Cozy Kitchen", TestGame.Screen());
             var spot = TestGame.Service.GetUserCustomizationSpot("KitchenBackground");
-            Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 402, "OnDecorationButtonClick");
+            TestGame.Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 402, "OnDecorationButtonClick");
             TestGame.Run("tap BuyCustomizationPanelView.OnBuyButtonClick");
             Assert.Equal(600, TestGame.Service.UserData.UserCoin);
             Assert.Equal(402, spot.CustomizationId);
-            Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 1701, "OnDecorationButtonClick");
+            TestGame.Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 1701, "OnDecorationButtonClick");
             Assert.Contains("LockedText: Reach level 5", TestGame.Screen());
             Assert.False(Views.BuyCustomizationPanelView.BuyButton.gameObject.activeSelf);
             TestGame.Run("tap BuyCustomizationPanelView.OnCloseButtonClick", "wait 1");
-            Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 401, "OnDecorationButtonClick");
+            TestGame.Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 401, "OnDecorationButtonClick");
             Assert.Equal(401, spot.CustomizationId);
             Assert.Equal(401, TestGame.Service.GetUserCustomizationSpot("KitchenBackground").Customization.CustomizationId);
         }
@@ -209,7 +193,7 @@ namespace QUARENEX.Tests
             Start();
             var service = TestGame.Service;
             TestGame.Run("tap HUDView.OnEditButtonClick", "wait 1", "tap MapView.OnDecorationSpotClick KitchenTable");
-            Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 502, "OnDecorationButtonClick");
+            TestGame.Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 502, "OnDecorationButtonClick");
             TestGame.Run("tap BuyCustomizationPanelView.OnBuyButtonClick");
             Assert.Contains("[NotEnoughGemPanelView]", TestGame.Screen());
             Assert.False(service.GetUserCustomization(502).IsUnlocked);
@@ -234,12 +218,12 @@ namespace QUARENEX.Tests
             var service = TestGame.Service;
             Assert.False(service.UserData.HasAchievementReward);
             TestGame.Run("tap HUDView.OnEditButtonClick", "wait 1", "tap MapView.OnDecorationSpotClick KitchenBackground");
-            Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 402, "OnDecorationButtonClick");
+            TestGame.Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 402, "OnDecorationButtonClick");
             TestGame.Run("tap BuyCustomizationPanelView.OnBuyButtonClick", "tap DecorationPanelView.OnBackButtonClick", "tap HUDView.OnCloseEditMenuButtonClick");
             Assert.True(Views.HUDView.AchievementNotice.activeSelf);
             TestGame.Run("tap HUDView.OnAchievementButtonClick", "wait 1");
             Assert.Contains("Own 1 new decoration or outfit.", TestGame.Screen());
-            Tap<AchievementElementView>(x => x.UserAchievement.AchievementType == "UnlockCustomization", "OnCollectButtonClick");
+            TestGame.Tap<AchievementElementView>(x => x.UserAchievement.AchievementType == "UnlockCustomization", "OnCollectButtonClick");
             Assert.Equal(55, service.UserData.UserGem);
             Assert.Contains("[EarnPanelView]", TestGame.Screen());
             Assert.False(Views.HUDView.AchievementNotice.activeSelf);

@@ -7,7 +7,6 @@ using System.Linq;
 using Melsatra;
 using Melsatra.Data;
 using QUARENEX.Business;
-using QUARENEX.Host;
 using QUARENEX.Managers;
 using QUARENEX.Views;
 using Xunit;
@@ -28,9 +27,8 @@ namespace QUARENEX.Tests
 
         private static void Cook(int spot, bool withMagicPowder)
         {
-            int index = Scene.AllObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<CookSpotPopoverView>())
-                .ToList().FindIndex(x => x.UserCookSpot.Spot == spot) + 1;
-            TestGame.Run("tap CookSpotPopoverView#" + index + ".OnPopoverClick false", "tap GachaRecipePanelView.OnIngredientButtonClick 1",
+            TestGame.Tap<CookSpotPopoverView>(x => x.UserCookSpot.Spot == spot, "OnPopoverClick false");
+            TestGame.Run("tap GachaRecipePanelView.OnIngredientButtonClick 1",
                 "tap GachaRecipePanelView.OnIngredientButtonClick 2", "tap GachaRecipePanelView.OnIngredientButtonClick 2");
             if (withMagicPowder)
             {
@@ -42,9 +40,8 @@ namespace QUARENEX.Tests
         /// Collects the spot and serves every dish.
         private static void CollectAndServe(int spot)
         {
-            int index = Scene.AllObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<CookSpotPopoverView>())
-                .ToList().FindIndex(x => x.UserCookSpot.Spot == spot) + 1;
-            TestGame.Run("tap CookSpotPopoverView#" + index + ".OnPopoverClick false", "wait 20");
+            TestGame.Tap<CookSpotPopoverView>(x => x.UserCookSpot.Spot == spot, "OnPopoverClick false");
+            TestGame.Run("wait 20");
             for (int i = 0; i < 6 && Open(Views.GachaRecipeResultPanelView); i++)
             {
                 TestGame.Run("tap GachaRecipeResultPanelView.OnServeButtonClick", "wait 5");
