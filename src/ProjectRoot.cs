@@ -1,9 +1,10 @@
 /*
  * The start of the game, on the scene object named "ProjectRoot". Start sets the application
- * details (version 1.0.0, cheats as the EnableCheat field, off by default), opens the save database (creating it from the embedded
- * GameData.sql script when absent), creates the services and registers them in SC, initialises
- * the world pool and hands over to ViewManager: loading screen, the HUD's parent views, then Init
- * with the version of the previous launch. Every frame the back key goes to ViewManager. ResetGame deletes the save and the preferences, empties SC and
+ * details (version 1.0.0, cheats as the EnableCheat field, off by default), opens the save
+ * database (creating it from the embedded GameData.sql script when absent), creates the services
+ * and registers them in SC, initialises the world pool and hands over to ViewManager: loading
+ * screen, the HUD's parent views, then Init with the version of the previous launch. Every frame
+ * the back key goes to ViewManager. ResetGame deletes the save and the preferences, empties SC and
  * destroys the scene so that the host loads it again, as a fresh install would start.
  */
 using System.Collections.Generic;

@@ -159,8 +159,9 @@ namespace QUARENEX.Host
         private static GameObject _prefabs;
 
         /// Builds the scene with its save in dataDir and ProjectRoot's EnableCheat as given (a debug
-        /// build's setting), activates it and steps one frame, so the game has started when this returns. Whatever ran before is ended first: the engine is reset,
-        /// the database closed and SC emptied.
+        /// build's setting), activates it and steps one frame, so the game has started when this
+        /// returns. Whatever ran before is ended first: the engine is reset, the database closed and
+        /// SC emptied.
         public static GameObject Build(string dataDir, bool enableCheat = false)
         {
             EngineLoop.Reset();

@@ -2,8 +2,9 @@
  * Purchase panel for one customization, either a player outfit part or a decoration. Init picks
  * the matching background and shows the skill icon when the item has a bonus. For coin, gem or
  * cash unlocks, it shows either a diner-level lock or the price with a buy button coloured by
- * whether the player can pay; any other unlock type shows only the diner-level lock. Buying unlocks the item and assigns it at once, and closing through
- * the button resets the preview in the player customization panel when that panel is open.
+ * whether the player can pay; any other unlock type shows only the diner-level lock. Buying
+ * unlocks the item and assigns it at once, and closing through the button resets the preview in
+ * the player customization panel when that panel is open.
  */
 using QUARENEX.Business;
 using QUARENEX.Configuration;
