@@ -239,7 +239,7 @@ namespace QUARENEX.Tests
             Assert.True(all[0].IsNew);
             Assert.Equal((1, 2, 0, 15, 5, 20), (all[0].FromRating, all[0].ToRating, all[0].FromFV, all[0].ToFV, all[0].ToNumerator, all[0].ToDenominator));
             Assert.Equal((4, 5, 90, 100, 30, 40), (all[6].FromRating, all[6].ToRating, all[6].FromFV, all[6].ToFV, all[6].FromNumerator, all[6].FromDenominator));
-            Assert.False(all.Take(7).Any(x => x.EarnGemStep));
+            Assert.DoesNotContain(all.Take(7), x => x.EarnGemStep);
             Assert.All(all.Skip(7), x => Assert.True(x.EarnGemStep && x.FromRating == 5 && x.ToRating == 5 && x.ToFV == 100));
             Assert.Equal(3, service.GetUserRecipe(2).GemStep);
             Assert.Equal(gems + 1, service.UserData.UserGem);

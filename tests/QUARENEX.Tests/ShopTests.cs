@@ -283,7 +283,7 @@ namespace QUARENEX.Tests
             RevealTiles(21);
             Assert.Equal(4, TestGame.Service.GetUserIngredient(21).Quantity);
             Assert.Equal(0, buff.RemainTime);
-            Assert.False(Views.HUDView._buffElementList.Any(x => x.gameObject.activeSelf));
+            Assert.DoesNotContain(Views.HUDView._buffElementList, x => x.gameObject.activeSelf);
         }
     }
 }

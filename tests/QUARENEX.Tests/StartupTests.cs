@@ -182,14 +182,19 @@ namespace QUARENEX.Tests
             TestGame.Run("tap ShopPanelView.OnNormalGachaButtonClick", "wait 3");
             Continue();
             TestGame.Run("tap ShopGachaPanelView.OnIngredient1ButtonClick", "wait 1", "tap ShopGachaPanelView.OnClosePatternContainerClick", "wait 1");
-            for (int round = 0; round < 2; round++)
+            // The board is random: AddStepDialog shows only if fewer than two items are found
+            // by the last step, so tiles are tapped until the results' FinishShopDialog is done.
+            for (int i = 0; i < 80 && !service.IsTutorialFinished("FinishShopDialog"); i++)
             {
-                for (int i = 0; i < 40 && !DialogShown(); i++)
+                if (DialogShown())
+                {
+                    Continue();
+                }
+                else if (TestGame.Active<ShopGachaTileView>().Any(x => !x.Shown))
                 {
                     TestGame.Tap<ShopGachaTileView>(x => !x.Shown, "OnItemButtonClick");
-                    TestGame.Run("wait 0.5");
                 }
-                Continue();
+                TestGame.Run("wait 0.5");
             }
             Assert.True(service.IsTutorialFinished("FinishShopDialog"));
             TestGame.Run("wait 3");
