@@ -93,7 +93,8 @@ namespace QUARENEX.Host
             { "HUDView.ChefChallengeProgressContainer", new[] { "ChefChallengeProgressText" } },
             { "HUDView.UpgradeMenuContainer", new[] { "PlayerSkillButton", "ToolButton", "BoosterButton" } },
             { "ShopGachaPanelView.PatternContainer", new[] { "IngredientPatternContainer", "IngredientNameText", "RequireDiscoverText" } },
-            { "ShopGachaPanelView.RetryContainer", new[] { "RetryContent", "VideoRetryButton", "VideoRetryRemainTimeText", "RetryAttemptCountText", "GemRetryButtonText" } },
+            { "ShopGachaPanelView.RetryContainer", new[] { "RetryContent", "VideoRetryButton", "VideoRetryBlock", "RetryAttemptCountText", "GemRetryButtonText" } },
+            { "ShopGachaPanelView.VideoRetryBlock", new[] { "VideoRetryRemainTimeText" } },
             { "OptionPanelView.CheatGrid", new[] { "CurrentLevelText", "CheatIAPText", "CheatForceShinyText", "CheatShowHintText", "CheatSkipVideoText", "ToggleEventIdText", "ResetText" } },
             { "ToolElementView.LockedContainer", new[] { "LockedToolIcon", "LockedToolNameText", "LockedText" } },
             { "ToolElementView.CurrencyContainer", new[] { "CurrencyIcon", "CurrencyText" } },
@@ -139,6 +140,7 @@ namespace QUARENEX.Host
         private static readonly HashSet<string> Hidden = new HashSet<string>
         {
             "WhatsNewPanelView.WhatsNewContainer",
+            "ShopGachaPanelView.VideoRetryBlock",
         };
 
         /// The tutorial prefabs in Resources/Views/UI/Tutorial; "Arrow" ones show a hand, the

@@ -181,10 +181,17 @@ namespace QUARENEX.Tests
             RevealTiles(0, 5);
             TestGame.Run("wait 4", "tap ShopGachaPanelView.OnRestartButtonClick", "wait 3");
             RevealTiles(0, 10);
-            TestGame.Run("wait 2", "tap ShopGachaPanelView.OnVideoRetryButtonClick");
+            TestGame.Run("wait 2");
+            Assert.DoesNotContain("VideoRetryRemainTimeText", TestGame.Screen());
+            TestGame.Run("tap ShopGachaPanelView.OnVideoRetryButtonClick");
             Assert.Contains("AttemptCountText: 5", TestGame.Screen());
             Assert.Equal(600, Data.VideoRetryRecoverTime);
             Assert.False(Views.ShopGachaPanelView.VideoRetryButton.gameObject.activeSelf);
+            RevealTiles(0, 5);
+            TestGame.Run("wait 4", "tap ShopGachaPanelView.OnRestartButtonClick", "wait 3");
+            RevealTiles(0, 10);
+            TestGame.Run("wait 2");
+            Assert.Contains("VideoRetryRemainTimeText: 9m", TestGame.Screen());
         }
 
         [Fact]

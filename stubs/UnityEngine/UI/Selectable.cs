@@ -1,10 +1,8 @@
 /*
- * Stands in for Unity UI's controls: Selectable (interactable), Button (onClick), InputField (text
- * typed by the host), ScrollRect.
+ * Stands in for Unity UI's controls: Selectable (interactable), Button, InputField (text typed by
+ * the host), ScrollRect.
  */
-using System;
 using UnityEngine.EventSystems;
-using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
@@ -15,16 +13,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        [NonSerialized] private readonly ButtonClickedEvent _onClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return _onClick; }
-        }
     }
 
     public class InputField : Selectable
