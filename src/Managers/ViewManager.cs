@@ -620,18 +620,14 @@ namespace QUARENEX.Managers
             }
 
             // When the player creation panel shows, back confirms only if the confirm button is
-            // visible and otherwise does nothing. After confirming there is no return, so handling
-            // carries on to the checks below.
+            // visible and otherwise does nothing; either way the key is used up.
             if (CreatePlayerPanelView != null && CreatePlayerPanelView.IsShowing())
             {
                 if (CreatePlayerPanelView.ConfirmPlayerButton.gameObject.activeSelf)
                 {
                     CreatePlayerPanelView.OnConfirmPlayerButtonClick();
                 }
-                else
-                {
-                    return;
-                }
+                return;
             }
 
             // During a tutorial the panel stack is ignored. A tutorial with an NPC bubble is

@@ -33,7 +33,7 @@ namespace QUARENEX.Views
             SoundManager.PlayButtonGeneral();
             // Stats, spending, the reward and the earn panel all run inside the callback passed to
             // CheckCanSpendCurrency, so they depend on it calling back.
-            ViewManager.CheckCanSpendCurrency("Gem", (int)_storeProduct.PurchaseCost, new Action(() =>
+            ViewManager.CheckCanSpendCurrency(_storeProduct.PurchaseType, (int)_storeProduct.PurchaseCost, new Action(() =>
             {
                 UserService.TrackStats("buy_booster_{0}", UserService.UserData.DinerLevel.ToString(), _storeProduct.StoreProductId.ToString(), string.Empty);
                 // The cost is cast to int for both spending and display.

@@ -29,8 +29,8 @@ namespace QUARENEX.Views
         private Camera _UICamera;
         private string _dialogText = string.Empty;
         /// <summary>
-        /// Gate for the second stage of OnContinueButtonClick; only EnableContinue sets it, half a
-        /// second after the typing tween finishes.
+        /// Gate for the second stage of OnContinueButtonClick; EnableContinue sets it half a second
+        /// after the typing tween finishes, and an untyped text sets it as soon as it shows.
         /// </summary>
         private bool _enableContinue;
         private int _npcId;
@@ -125,11 +125,13 @@ namespace QUARENEX.Views
                     _textTweener = NpcBubbleText
                         .DOText(_tweenerText, time, true)
                         .SetEase(Ease.Linear)
-                        .OnComplete(() => { Invoke("EnableContinue", 0.5f); });
+                        .SetUpdate(true)
+                        .OnComplete(() => { DOVirtual.DelayedCall(0.5f, EnableContinue); });
                 }
                 else
                 {
                     NpcBubbleText.text = _dialogText;
+                    _enableContinue = true;
                 }
 
                 yield return new WaitForSecondsRealtime(0.5f);

@@ -194,8 +194,8 @@ namespace QUARENEX.Views
             RotateBg.color = new Color(1, 1, 1, 0);
 
             DinerLevelIcon.alpha = 0;
-            // Shows the player's current DinerLevel.
-            DinerLevelText.text = UserService.UserData.DinerLevel.ToString();
+            // Shows the diner level the challenge reaches, as the title and rewards do.
+            DinerLevelText.text = _userData.NextDinerLevel.Level.ToString();
 
             CompleteButton.gameObject.SetActive(false);
 

@@ -33,6 +33,12 @@ namespace QUARENEX.Views
         /// equipped only marks it read.
         /// </summary>
         private bool _equipped;
+        /// <summary>
+        /// The description's place and width as the card was built, kept by the first Init so a
+        /// reused card restores them for an item with a BonusType.
+        /// </summary>
+        private Vector2? _descriptionPosition;
+        private float _descriptionWidth;
 
         public UserCustomization UserCustomization { get; set; }
 
@@ -41,14 +47,25 @@ namespace QUARENEX.Views
             UpdateScrollRect();
             UserCustomization = userCustomization;
 
+            var rect = DecorationDescriptionText.GetComponent<RectTransform>();
+            if (_descriptionPosition == null)
+            {
+                _descriptionPosition = rect.anchoredPosition;
+                _descriptionWidth = rect.sizeDelta.x;
+            }
             // An item without a BonusType hides the skill icon and widens the description to 340,
             // placing it at (10,-62), to fill the freed space.
             if (string.IsNullOrEmpty(UserCustomization.Customization.BonusType))
             {
                 SkillIcon.gameObject.SetActive(false);
-                var rect = DecorationDescriptionText.GetComponent<RectTransform>();
                 rect.anchoredPosition = new Vector2(10, -62);
                 rect.SetWidth(340);
+            }
+            else
+            {
+                SkillIcon.gameObject.SetActive(true);
+                rect.anchoredPosition = _descriptionPosition.Value;
+                rect.SetWidth(_descriptionWidth);
             }
 
             // The chained assignment gives the normal icon and the locked icon the same sprite.

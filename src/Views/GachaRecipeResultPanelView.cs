@@ -737,7 +737,7 @@ namespace QUARENEX.Views
             }
 
             SkipAnimationButton.gameObject.SetActive(false);
-            RotateBg.color = new Color(1f, 1f, 1f, 0f);
+            RotateBg.color = new Color(1f, 1f, 1f, 0.7f);
             TopBanner.color = new Color(1f, 1f, 1f, 1f);
 
             RectTransform topBannerRect = TopBanner.GetComponent<RectTransform>();

@@ -135,7 +135,7 @@ namespace QUARENEX.Views
 			{
 				RecipeBubble.alpha = 0;
 				
-				string temp = "Stunning dish!";
+				string temp = "Stunning [RECIPE_NAME]!";
 				RecipeBubbleText.text = temp.Replace("[RECIPE_NAME]", UserService.GetRecipeText("Name", userRecipe.RecipeId));
 
 				// The mask starts visible with no sprite, covering the icon, and the outline stays

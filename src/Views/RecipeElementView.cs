@@ -74,7 +74,7 @@ namespace QUARENEX.Views
 
     public void OnIsNewChanged()
     {
-      NewIcon.SetActive(false);
+      NewIcon.SetActive(UserRecipe.IsNew);
     }
 
     public void OnRecipeButtonClick()

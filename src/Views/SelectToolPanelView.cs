@@ -1,7 +1,7 @@
 /*
  * Lists every tool, sorted by its Order, for choosing one for a kitchen tool spot. The rows are
- * built once, on the first Init. Each Init then passes the spot to every row, so a row can hide
- * itself or mark itself unavailable. Init also sets the title and resets the list position.
+ * built once, on the first Init, and bound again on each later one. Each Init then passes the spot
+ * to every row, so a row can hide itself or mark itself unavailable. Init also sets the title and resets the list position.
  */
 using QUARENEX.Business;
 using Melsatra;
@@ -33,6 +33,11 @@ namespace QUARENEX.Views {
           .UserToolDict.Values
           .OrderBy(x => x.Tool.Order)
           .Select(x => CreateElementView(x)).ToList();
+      } else {
+        // Close cleared the rows' IsNew subscriptions; binding each row again renews them.
+        foreach (var selectToolElementView in _elementList) {
+          selectToolElementView.Init(selectToolElementView.UserTool);
+        }
       }
 
       foreach (var selectToolElementView in _elementList) {
@@ -56,7 +61,7 @@ namespace QUARENEX.Views {
     }
 
     /// <summary>
-    /// Clears each row's IsNew subscription, which was made once in that row's Init.
+    /// Clears each row's IsNew subscription, which the next Init makes again.
     /// </summary>
     public override void Close() {
       foreach (var selectToolElementView in _elementList) {

@@ -35,6 +35,9 @@ namespace QUARENEX.Views
 
             MailTitleText.text = MailInfo.Title;
             MailMessageText.text = MailInfo.Message;
+            // A pooled row may have shown a reward; a mail without one shows no icon or amount.
+            MailCurrencyIcon.gameObject.SetActive(MailInfo.RewardList.Count > 0);
+            MailCurrencyAmountText.text = string.Empty;
 
             if (MailInfo.RewardList.Count > 0)
             {
@@ -78,6 +81,7 @@ namespace QUARENEX.Views
             MailInfo = null;
 
             string currencyType = string.Empty;
+            MailCurrencyIcon.gameObject.SetActive(true);
             MailTitleText.text = UserService.GetUIText("RefundTitleText");
             switch (UserRefund.RefundType)
             {

@@ -898,7 +898,7 @@ namespace QUARENEX.Views
 		/// <summary>
 		/// The skip-video cheat grants the retry directly. With no ad service or no ad ready, the
 		/// no-ads panel opens instead. _adsWatched is set before the ad plays, so further taps in
-		/// the same round do nothing; the steps are granted in the ad's completion callback.
+		/// the same round do nothing; the ad's completion callback grants the steps if it played.
 		/// </summary>
 		public void OnVideoRetryButtonClick ()
 		{
@@ -916,7 +916,9 @@ namespace QUARENEX.Views
 				SoundManager.Pause ();
 				AdsService.PlayAd (ProjectApplicationDetails.CurrentDetails.DefaultAdZoneKey, delegate(bool played) {
 					SoundManager.Resume ();
-					HandleAdsWatched ();
+					if (played) {
+						HandleAdsWatched ();
+					}
 				});
 			}
 		}

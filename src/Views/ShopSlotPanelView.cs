@@ -153,7 +153,7 @@ namespace QUARENEX.Views
             }
 
             // _adsWatched stops repeated taps from starting a second ad. Sound is paused for the
-            // ad and resumed in its callback, which grants the offer whatever the played value is.
+            // ad and resumed in its callback, which grants the offer only when the ad played.
             if (!_adsWatched)
             {
                 UserService.TrackStats("shopbuy_video", "yes", string.Empty, string.Empty);
@@ -162,7 +162,10 @@ namespace QUARENEX.Views
                 AdsService.PlayAd(ProjectApplicationDetails.CurrentDetails.DefaultAdZoneKey, (played) =>
                     {
                         SoundManager.Resume();
-                        HandleAdsWatched();
+                        if (played)
+                        {
+                            HandleAdsWatched();
+                        }
                     }
                 );
             }

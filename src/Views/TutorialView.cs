@@ -175,16 +175,17 @@ namespace QUARENEX.Views
                     var time = _tweenerText.Length / 40F;
                     _enableContinue = false;
                     NpcBubbleText.text = string.Empty;
-                    // When typing completes, EnableContinue is invoked by name half a second
+                    // When typing completes, EnableContinue runs half a second of real time
                     // later.
-                    this._textTweener = NpcBubbleText.DOText(_tweenerText, time).SetEase(Ease.Linear).OnComplete(() =>
+                    this._textTweener = NpcBubbleText.DOText(_tweenerText, time).SetEase(Ease.Linear).SetUpdate(true).OnComplete(() =>
                     {
-                        this.Invoke("EnableContinue", 0.5F);
+                        DOVirtual.DelayedCall(0.5F, EnableContinue);
                     });
                 }
                 else
                 {
                     NpcBubbleText.text = _tutorialText;
+                    _enableContinue = true;
                 }
 
                 // NextSprite appears 0.5 seconds after typing starts, not after it ends.

@@ -93,6 +93,12 @@ namespace QUARENEX.Tests
             Assert.True(row.NotAvailableContainer.activeSelf);
             Assert.False(row.SelectButton.gameObject.activeSelf);
             Assert.Equal(2, TestGame.Active<SelectToolElementView>().Count);
+            TestGame.Service.DinerLevelUp();
+            TestGame.Run("tap SelectToolPanelView.OnCloseButtonClick", "tap GachaRecipePanelView.OnToolButtonClick");
+            var newTool = Views.SelectToolPanelView.GetComponentsInChildren<SelectToolElementView>(true).Single(x => x.UserTool.ToolId == 105);
+            Assert.True(newTool.NewIcon.activeSelf);
+            TestGame.Service.ReadUserTool(newTool.UserTool);
+            Assert.False(newTool.NewIcon.activeSelf);
         }
 
         [Fact]
@@ -190,8 +196,11 @@ namespace QUARENEX.Tests
             TestGame.Run("tap HUDView.OnRecipeButtonClick", "wait 1");
             TestGame.Tap<RecipeIndexElementView>(x => x.ToolTypeText.text == "Pan", "OnSelectButtonClick");
             Assert.False(TestGame.Active<RecipeElementView>().First(x => x.UserRecipe.RecipeId == 1).RecipeButton.gameObject.activeSelf);
+            var newRecipe = TestGame.Active<RecipeElementView>().First(x => x.UserRecipe.RecipeId == 2);
+            Assert.True(newRecipe.NewIcon.activeSelf);
             TestGame.Tap<RecipeElementView>(x => x.UserRecipe.RecipeId == 2, "OnRecipeButtonClick");
             Assert.False(TestGame.Service.GetUserRecipe(2).IsNew);
+            Assert.False(newRecipe.NewIcon.activeSelf);
             string screen = TestGame.Screen();
             Assert.Contains("RecipeNameText: Mixed Grill", screen);
             Assert.Contains("RecipePriceText: 180", screen);

@@ -163,6 +163,7 @@ namespace QUARENEX.Tests
             TestGame.Start();
             CreatePlayer("Female", "Ann");
             var service = TestGame.Service;
+            ((GameObject)Resources.Load("Views/UI/Tutorial/PreShopDialog")).GetComponent<TutorialView>().AnimateBubbleText = false;
             TestGame.Run("wait 1");
             Continue();
             Continue();
@@ -286,7 +287,9 @@ namespace QUARENEX.Tests
             Assert.Contains("[CreatePlayerPanelView]", TestGame.Screen());
             Assert.DoesNotContain("[QuitGamePanelView]", TestGame.Screen());
             TestGame.Run("tap CreatePlayerPanelView.OnNextButtonClick", "wait 5", "type CreatePlayerPanelView.PlayerNameText Ann",
-                "tap CreatePlayerPanelView.OnConfirmNameButtonClick", "wait 1", "back", "wait 5");
+                "tap CreatePlayerPanelView.OnConfirmNameButtonClick", "wait 1", "back");
+            Assert.Contains("[WhatsNewPanelView]", TestGame.Screen());
+            TestGame.Run("wait 5");
             Assert.Equal("Ann", TestGame.Service.UserData.Name);
             Assert.DoesNotContain("[CreatePlayerPanelView]", TestGame.Screen());
             TestGame.Run("back", "wait 1", "back", "wait 3");

@@ -205,6 +205,9 @@ namespace QUARENEX.Tests
             Assert.Equal(gem + 40, S.UserData.UserGem);
             Assert.Contains("1 / 30", TestGame.Screen());
             Assert.False(S.UserData.HasUserRefund);
+            File.WriteAllText(Path.Combine(dataDir, "mail.json"), "[{\"MailId\":\"m3\",\"Title\":\"News\",\"Message\":\"No gift\"}]");
+            TestGame.Run("tap ServerMailPanelView.OnCloseButtonClick", "tap OptionPanelView.OnServeMailButtonClick");
+            Assert.DoesNotContain("MailCurrencyAmountText", TestGame.Screen());
         }
 
         [Fact]

@@ -168,6 +168,8 @@ namespace QUARENEX.Tests
             TestGame.Tap<DecorationElementView>(x => x.UserCustomization.CustomizationId == 401, "OnDecorationButtonClick");
             Assert.Equal(401, spot.CustomizationId);
             Assert.Equal(401, TestGame.Service.GetUserCustomizationSpot("KitchenBackground").Customization.CustomizationId);
+            TestGame.Run("tap DecorationPanelView.OnPrevButtonClick");
+            Assert.True(TestGame.Active<DecorationElementView>().Single(x => x.UserCustomization.CustomizationId == 502).SkillIcon.activeSelf);
         }
 
         [Fact]

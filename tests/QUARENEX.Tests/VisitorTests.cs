@@ -9,6 +9,7 @@ using Melsatra.Data;
 using QUARENEX.Business;
 using QUARENEX.Managers;
 using QUARENEX.Views;
+using UnityEngine;
 using Xunit;
 
 namespace QUARENEX.Tests
@@ -150,6 +151,13 @@ namespace QUARENEX.Tests
             TestGame.Run("tap HUDView.OnChefChallengeButtonClick", "wait 2");
             Assert.False(Views.ChefChallengeBubbleView.gameObject.activeSelf);
             Assert.True(Open(Views.ChefChallengePanelView));
+            foreach (bool animate in new[] { false, true })
+            {
+                Views.ChefChallengeBubbleView.AnimateBubbleText = animate;
+                Time.timeScale = animate ? 0f : 1f;
+                TestGame.Run("tap ChefChallengePanelView.OnChallengeBubbleButtonClick", "wait 5", "tap ChefChallengeBubbleView.OnContinueButtonClick", "wait 2");
+                Assert.False(Views.ChefChallengeBubbleView.gameObject.activeSelf);
+            }
         }
 
         [Fact]
@@ -169,7 +177,9 @@ namespace QUARENEX.Tests
             TestGame.Run("wait 60");
             CollectAndServe(1);
             Assert.True(TestGame.Service.CanCompleteChefChallenge());
-            TestGame.Run("wait 5", "tap ChefChallengePanelView.OnCompleteButtonClick", "wait 3");
+            TestGame.Run("wait 5");
+            Assert.Contains("DinerLevelText: 2", TestGame.Screen());
+            TestGame.Run("tap ChefChallengePanelView.OnCompleteButtonClick", "wait 3");
             Assert.True(Open(Views.ChefChallengeTransitionOverlayView));
             TestGame.Run("wait 60");
             Assert.True(Open(Views.DinerLevelUpPanelView));
