@@ -1,7 +1,8 @@
 /*
  * Lists every tool, sorted by its Order, for choosing one for a kitchen tool spot. The rows are
  * built once, on the first Init, and bound again on each later one. Each Init then passes the spot
- * to every row, so a row can hide itself or mark itself unavailable. Init also sets the title and resets the list position.
+ * to every row, so a row can hide itself or mark itself unavailable. Init also sets the title and
+ * resets the list position.
  */
 using QUARENEX.Business;
 using Melsatra;
