@@ -5,7 +5,6 @@
 using QUARENEX.Business;
 using QUARENEX.Configuration;
 using Pixio;
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -33,7 +32,7 @@ namespace QUARENEX.Views
             SoundManager.PlayButtonGeneral();
             // Stats, spending, the reward and the earn panel all run inside the callback passed to
             // CheckCanSpendCurrency, so they depend on it calling back.
-            ViewManager.CheckCanSpendCurrency(_storeProduct.PurchaseType, (int)_storeProduct.PurchaseCost, new Action(() =>
+            ViewManager.CheckCanSpendCurrency(_storeProduct.PurchaseType, (int)_storeProduct.PurchaseCost, () =>
             {
                 UserService.TrackStats("buy_booster_{0}", UserService.UserData.DinerLevel.ToString(), _storeProduct.StoreProductId.ToString(), string.Empty);
                 // The cost is cast to int for both spending and display.
@@ -42,7 +41,7 @@ namespace QUARENEX.Views
                 ViewManager.EarnPanelView.Show(true);
                 ViewManager.EarnPanelView.Init(_storeProduct);
                 Close();
-            }));
+            });
         }
     }
 }

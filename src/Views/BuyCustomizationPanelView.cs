@@ -9,7 +9,6 @@
 using QUARENEX.Business;
 using QUARENEX.Configuration;
 using Pixio;
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -118,14 +117,14 @@ namespace QUARENEX.Views
             SoundManager.PlayButtonGeneral();
             // Unlocking, assigning and closing all run in the callback, so nothing changes unless
             // CheckCanSpendCurrency calls it.
-            ViewManager.CheckCanSpendCurrency(UserCustomization.Customization.UnlockType, UserCustomization.Customization.UnlockCurrencyAmount, new Action(() =>
+            ViewManager.CheckCanSpendCurrency(UserCustomization.Customization.UnlockType, UserCustomization.Customization.UnlockCurrencyAmount, () =>
             {
                 UserService.TrackStats("buy_customization_{0}", UserService.UserData.DinerLevel.ToString(), UserCustomization.CustomizationId.ToString(), string.Empty);
                 // The item is unlocked and then assigned, so a bought item is applied at once.
                 UserService.UnlockUserCustomization(UserCustomization, false);
                 UserService.AssignUserCustomization(UserCustomization);
                 Close();
-            }));
+            });
         }
     }
 }

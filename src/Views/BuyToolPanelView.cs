@@ -8,7 +8,6 @@
 using QUARENEX.Business;
 using QUARENEX.Configuration;
 using Pixio;
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -82,7 +81,7 @@ namespace QUARENEX.Views
         public void OnBuyButtonClick()
         {
             SoundManager.PlayButtonGeneral();
-            ViewManager.CheckCanSpendCurrency(UserTool.Tool.UnlockType, UserTool.Tool.UnlockRequireAmount, new Action(() =>
+            ViewManager.CheckCanSpendCurrency(UserTool.Tool.UnlockType, UserTool.Tool.UnlockRequireAmount, () =>
             {
                 UserService.TrackStats("buy_tool_{0}", UserService.UserData.DinerLevel.ToString(), UserTool.ToolId.ToString(), string.Empty);
                 UserService.UnlockUserTool(UserTool, false);
@@ -94,7 +93,7 @@ namespace QUARENEX.Views
                     ViewManager.HUDView.OnCloseUpgradeMenuButtonClick();
                     UserService.CheckStartTutorial("ToolFinishDialog");
                 }
-            }));
+            });
         }
     }
 }

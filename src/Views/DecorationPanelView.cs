@@ -40,28 +40,28 @@ namespace QUARENEX.Views
 
             // Keeps items of the spot's type, leaves out TriggerEvent items unless they are
             // already unlocked, and sorts the rest by Order.
-            var _userElementList = UserService.UserCustomizationDict.Values.ToList()
+            var userCustomizationList = UserService.UserCustomizationDict.Values.ToList()
                                                                            .Where(x => x.Customization.CustomizationType == UserCustomizationSpot.CustomizationType 
                                                                                && (x.Customization.UnlockType != "TriggerEvent" || x.IsUnlocked)).OrderBy(x => x.Customization.Order)
                                                                            .ToList();
 
             // Example: with 8 cards and 5 items, the first 5 are re-initialized and cards 6 to 8
             // are hidden. With 10 items, all 8 cards are reused and 2 new ones are instantiated.
-            for (int i = 0; i < _userElementList.Count; i++)
+            for (int i = 0; i < userCustomizationList.Count; i++)
             {                
                 if (i < _elementList.Count)
                 {
-                    _elementList[i].Init(_userElementList[i]);
+                    _elementList[i].Init(userCustomizationList[i]);
                 }
                 else
                 {
-                    _elementList.Add(CreateElementView(_userElementList[i]));
+                    _elementList.Add(CreateElementView(userCustomizationList[i]));
                 }
             }
 
             for (int i = 0; i < _elementList.Count; i++)
             {
-                _elementList[i].gameObject.SetActive(i < _userElementList.Count);
+                _elementList[i].gameObject.SetActive(i < userCustomizationList.Count);
             }
             
             // Resets the first child VerticalLayoutGroup to y=0, so each spot opens scrolled to

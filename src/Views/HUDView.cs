@@ -824,9 +824,9 @@ namespace QUARENEX.Views
 			}
  		}
 
-		private void OnTutorialActionTypeChanged(object temp)
+		private void OnTutorialActionTypeChanged(object state)
 		{
-			UserTutorial userTutorial = temp as UserTutorial;
+			UserTutorial userTutorial = state as UserTutorial;
 			switch (userTutorial.TutorialName) {
 				case "PreShopDialog":
 					if (userTutorial.ActionType != "Finished") {

@@ -141,9 +141,9 @@ namespace QUARENEX.Views
                 // button is disabled and greyed when the balance is short.
                 if (_userData.NextInventoryLevel.UpgradeCurrencyType != "Gem")
                 {
-                    var canBuyOrder = UserService.CanSpendCurrency(_userData.NextInventoryLevel.UpgradeCurrencyType, _userData.NextInventoryLevel.UpgradeCurrencyAmount);
-                    UpgradeButton.enabled = canBuyOrder;
-                    UpgradeButtonBackground.sprite = ViewManager.UIAtlas.GetSprite(canBuyOrder ? "button_blue_2" : "button_grey_2");
+                    var canBuy = UserService.CanSpendCurrency(_userData.NextInventoryLevel.UpgradeCurrencyType, _userData.NextInventoryLevel.UpgradeCurrencyAmount);
+                    UpgradeButton.enabled = canBuy;
+                    UpgradeButtonBackground.sprite = ViewManager.UIAtlas.GetSprite(canBuy ? "button_blue_2" : "button_grey_2");
                 }
                 else
                 {

@@ -127,16 +127,13 @@ namespace QUARENEX.Views
 			
 			yield return new WaitForSecondsRealtime(1f);
 			
-			int count = 1;
-			
 			// Entries without a Recipe are skipped and at most three are shown. With no valid
 			// entries the loop never runs and the completion banner follows.
 			foreach(var userRecipe in UserService.UserChefChallengeRecipeList.Where(x => x.Recipe != null).Take(3))
 			{
 				RecipeBubble.alpha = 0;
 				
-				string temp = "Stunning [RECIPE_NAME]!";
-				RecipeBubbleText.text = temp.Replace("[RECIPE_NAME]", UserService.GetRecipeText("Name", userRecipe.RecipeId));
+				RecipeBubbleText.text = "Stunning [RECIPE_NAME]!".Replace("[RECIPE_NAME]", UserService.GetRecipeText("Name", userRecipe.RecipeId));
 
 				// The mask starts visible with no sprite, covering the icon, and the outline stays
 				// hidden until the first reveal stage.
@@ -193,7 +190,6 @@ namespace QUARENEX.Views
 				
 				NpcAnimator.PlayAnimation("Sit");
 				
-				count++;
 				yield return new WaitForSecondsRealtime(1);
 			}
             

@@ -2,7 +2,7 @@
  * One player skill card in the skill panel: icon, level, what the skill does now, and the price of
  * the next level, greyed when a coin or cash price can't be paid. A skill whose next level needs a
  * higher diner level shows its lock. Tapping an unlocked card with a next level opens the panel's
- * upgrade popup for it. The card follows the skill's level; Resubcribe restores that subscription
+ * upgrade popup for it. The card follows the skill's level; Resubscribe restores that subscription
  * after the panel's Close cleared it.
  */
 using QUARENEX.Business;
@@ -38,10 +38,10 @@ namespace QUARENEX.Views
         {
             UserPlayerSkill = userPlayerSkill;
             PlayerSkillIcon.sprite = ViewManager.UIAtlas.GetSprite(UserPlayerSkill.PlayerSkill.Icon);
-            Resubcribe();
+            Resubscribe();
         }
 
-        public void Resubcribe()
+        public void Resubscribe()
         {
             ClearDisposables();
             AddDisposable(PropertyWeakSubscription.Subscribe(UserPlayerSkill, () => UserPlayerSkill.Level, OnLevelChanged));

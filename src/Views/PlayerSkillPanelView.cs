@@ -59,7 +59,7 @@ namespace QUARENEX.Views
         foreach (var element in _elementList)
         {
           // Restores the subscriptions that Close removed through ClearDisposables.
-          element.Resubcribe();
+          element.Resubscribe();
         }
       }
 
@@ -213,7 +213,7 @@ namespace QUARENEX.Views
     }
 
     /// <summary>
-    /// Each element's subscriptions are disposed here; Init's Resubcribe pass restores them when
+    /// Each element's subscriptions are disposed here; Init's Resubscribe pass restores them when
     /// the panel is opened again.
     /// </summary>
     public override void Close()

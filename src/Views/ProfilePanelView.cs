@@ -116,10 +116,10 @@ namespace QUARENEX.Views
       }
 
       // A recipe counts toward this collection only at rating 5, not merely when it is unlocked.
-      int recipeUnlockedCount = UserService.UserRecipeDict.Values.Count(x => x.Rating == 5);
+      int recipeMaxRatedCount = UserService.UserRecipeDict.Values.Count(x => x.Rating == 5);
       int recipeCount = UserService.UserRecipeDict.Values.Count;
-      RecipeCollectionText.text = recipeUnlockedCount.ToString() + "/" + recipeCount.ToString();
-      if (recipeUnlockedCount == recipeCount)
+      RecipeCollectionText.text = recipeMaxRatedCount.ToString() + "/" + recipeCount.ToString();
+      if (recipeMaxRatedCount == recipeCount)
       {
         RecipeCollectionBg.color = new Color32(173, 255, 120, 255);
         RecipeCollectionDone.SetActive(true);

@@ -134,11 +134,9 @@ namespace QUARENEX.Views
             MailService.Instance.RemoveMail(view.MailInfo.MailId, delegate(MailInfo mailInfo) {
                 if (mailInfo != null)
                 {
-                    MailRewardInfo mailRewardInfo = null;
                     if (mailInfo.RewardList.Count > 0)
                     {
-                        mailRewardInfo = mailInfo.RewardList[0];
-                        CollectMailReward(mailRewardInfo);
+                        CollectMailReward(mailInfo.RewardList[0]);
                     }
 
                     CacheElement(view);

@@ -99,10 +99,10 @@ namespace QUARENEX.Views
 
         public ShopBuyElementView CreateElementView(UserShopSlot userShopSlot)
         {
-            var view = Instantiate(ElementPrefab, ElementGrid.transform);
-            var script = view.GetComponent<ShopBuyElementView>();
-            script.Init(userShopSlot);
-            return script;
+            var viewGameObject = Instantiate(ElementPrefab, ElementGrid.transform);
+            var view = viewGameObject.GetComponent<ShopBuyElementView>();
+            view.Init(userShopSlot);
+            return view;
         }
 
         public void UpdateElementList()

@@ -87,7 +87,7 @@ namespace QUARENEX.Views
 
         public StoreProductElementView CreateElementView(StoreProduct storeProduct)
         {
-            var viewGameObject = (GameObject) Instantiate(ElementPrefab, ElementGrid.transform);
+            var viewGameObject = Instantiate(ElementPrefab, ElementGrid.transform);
             var view = viewGameObject.GetComponent<StoreProductElementView>();
             view.Init(storeProduct);
             return view;
@@ -95,7 +95,7 @@ namespace QUARENEX.Views
 
         public StoreProductBundleElementView CreateBundleElementView(StoreProduct storeProduct)
         {
-            var viewGameObject = (GameObject)Instantiate(BundleElementPrefab,
+            var viewGameObject = Instantiate(BundleElementPrefab,
                 BundleElementGrid.transform);
             var view = viewGameObject.GetComponent<StoreProductBundleElementView>();
             view.Init(storeProduct);

@@ -95,7 +95,7 @@ namespace QUARENEX.Views
 
         public ToolButtonElementView CreateButtonView(UserToolSpot userToolSpot)
         {
-            var viewGameObject = (GameObject) Instantiate(ButtonPrefab, ButtonGrid.transform);
+            var viewGameObject = Instantiate(ButtonPrefab, ButtonGrid.transform);
             var view = viewGameObject.GetComponent<ToolButtonElementView>();
             view.Init(this, userToolSpot);
             return view;
@@ -103,7 +103,7 @@ namespace QUARENEX.Views
 
         public ToolElementView CreateElementView(UserTool userTool)
         {
-            var viewGameObject = (GameObject) Instantiate(ElementPrefab, ElementGrid.transform);
+            var viewGameObject = Instantiate(ElementPrefab, ElementGrid.transform);
             var view = viewGameObject.GetComponent<ToolElementView>();
             view.Init(userTool);
             return view;
