@@ -490,8 +490,8 @@ namespace QUARENEX.Managers
                 UserService.GetOtherText("StoreProductDescription", storeProduct.StoreProductId);
             // For an integer RewardDuration of 90000, [HOUR] becomes 25 and [DAY] 1, since each
             // integer division truncates.
-            var rewardHourDuration = reward.RewardDuration / 1 / 60 / 60;
-            var rewardDayDuration = reward.RewardDuration / 1 / 60 / 60 / 24;
+            var rewardHourDuration = reward.RewardDuration / 60 / 60;
+            var rewardDayDuration = reward.RewardDuration / 60 / 60 / 24;
             storeProductDescription =
                 storeProductDescription.Replace("[HOUR]", rewardHourDuration.ToString());
             storeProductDescription =
@@ -508,10 +508,10 @@ namespace QUARENEX.Managers
             // buffDuration is in seconds and integer division truncates: 90000 gives 25 hours, 1
             // day and 1500 minutes. Each unit fills its own placeholder, so a template can show
             // whichever it needs.
-            var buffHourDescription = buffDuration / 3600;
-            var buffDayDescription = buffDuration / 86400;
-            buffDescription = buffDescription.Replace("[HOUR]", buffHourDescription.ToString());
-            buffDescription = buffDescription.Replace("[DAY]", buffDayDescription.ToString());
+            var buffHourDuration = buffDuration / 3600;
+            var buffDayDuration = buffDuration / 86400;
+            buffDescription = buffDescription.Replace("[HOUR]", buffHourDuration.ToString());
+            buffDescription = buffDescription.Replace("[DAY]", buffDayDuration.ToString());
             buffDescription = buffDescription.Replace("[MINUTE]", (buffDuration / 60).ToString());
             return buffDescription;
         }
@@ -555,19 +555,17 @@ namespace QUARENEX.Managers
             Canvas.ForceUpdateCanvases();
 
             tempText = string.Empty;
-            var lines = new List<string>();
             // Each line runs from its start index to the next line's start, or to the end of the
             // text for the last line. Trailing whitespace is trimmed, and a newline goes between
             // lines but not after the last.
             for (var i = 0; i < textField.cachedTextGenerator.lines.Count; i++)
             {
-                var newTempStart = textField.cachedTextGenerator.lines[i].startCharIdx;
-                var newTempEnd = i == textField.cachedTextGenerator.lines.Count - 1
+                var lineStart = textField.cachedTextGenerator.lines[i].startCharIdx;
+                var lineEnd = i == textField.cachedTextGenerator.lines.Count - 1
                     ? textField.text.Length
                     : textField.cachedTextGenerator.lines[i + 1].startCharIdx;
-                var newLength = newTempEnd - newTempStart;
-                lines.Add(textField.text.Substring(newTempStart, newLength));
-                tempText += textField.text.Substring(newTempStart, newLength).TrimEnd();
+                var lineLength = lineEnd - lineStart;
+                tempText += textField.text.Substring(lineStart, lineLength).TrimEnd();
                 if (i < textField.cachedTextGenerator.lines.Count - 1)
                 {
                     tempText += System.Environment.NewLine;
