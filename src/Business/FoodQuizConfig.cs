@@ -1,6 +1,5 @@
 /*
  * A food quiz setting from the config: the NPC, the diner level range, recipe count and rewards.
- * The tag-match reward column is held as MatchTagRecord.
  */
 
 namespace QUARENEX.Business
@@ -13,7 +12,7 @@ namespace QUARENEX.Business
         public int EndDinerLevel { get; set; }
         public int RecipeCount { get; set; }
         public string RewardCurrencyType { get; set; }
-        public int MatchTagRecord { get; set; }
+        public int MatchTagReward { get; set; }
         public int BonusReward { get; set; }
     }
 }

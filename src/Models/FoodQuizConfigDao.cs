@@ -23,7 +23,7 @@ namespace QUARENEX.Models
                 EndDinerLevel = record.EndDinerLevel,
                 RecipeCount = record.RecipeCount,
                 RewardCurrencyType = record.RewardCurrencyType,
-                MatchTagRecord = record.MatchTagReward,
+                MatchTagReward = record.MatchTagReward,
                 BonusReward = record.BonusReward
             };
         }

@@ -1515,10 +1515,10 @@ namespace QUARENEX.Services
             return foodQuizConfig != null && UserRecipeDict.Values.Count(x => x.IsUnlocked) >= Math.Max(1, foodQuizConfig.RecipeCount);
         }
 
-        /// MatchTagRecord for each wished tag the dish has, plus BonusReward when it has them all.
+        /// MatchTagReward for each wished tag the dish has, plus BonusReward when it has them all.
         public int GetFoodQuizReward(FoodQuizConfig foodQuizConfig, int matchCount, bool isWin)
         {
-            return matchCount * foodQuizConfig.MatchTagRecord + (isWin ? foodQuizConfig.BonusReward : 0);
+            return matchCount * foodQuizConfig.MatchTagReward + (isWin ? foodQuizConfig.BonusReward : 0);
         }
 
         /// Pays the reward, counts each matched tag and a win, and sends the npc away.

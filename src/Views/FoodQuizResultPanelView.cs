@@ -1,6 +1,6 @@
 /*
  * Scores a food quiz answer. Init counts how many of the npc's wished tags the served dish
- * carries: each match is worth the config's MatchTagRecord, and matching them all wins the quiz
+ * carries: each match is worth the config's MatchTagReward, and matching them all wins the quiz
  * and adds BonusReward, in the config's RewardCurrencyType. The wished tags are then revealed one
  * by one with a tick or a cross, followed by the reward and the confirm button, which back presses
  * only once it shows. Confirming completes the quiz through UserService (reward, tag matches, win
